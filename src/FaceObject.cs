@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class FaceObject : MonoBehaviour
+{
+	public Transform objectToFace;
+
+	public void Update()
+	{
+		if (objectToFace)
+		{
+            transform.LookAt(objectToFace);
+		}
+	}
+}

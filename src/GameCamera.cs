@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameCamera : MonoBehaviour
+{
+    public int m_cameraIndex;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelDetailsSaver : MonoBehaviour {
+
+    public string m_levelName;
+    public string m_levelDescription;
+}

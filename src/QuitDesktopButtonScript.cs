@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuitDesktopButtonScript : MonoBehaviour
+{
+    public void onClickDown()
+    {
+        Application.Quit();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ResumeButtonScript : MonoBehaviour
+{
+    public void onClickDown()
+    {
+        GameMenu.Show = false;
+    }
+}
