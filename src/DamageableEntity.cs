@@ -95,7 +95,7 @@ public class DamageableEntity : Photon.MonoBehaviour {
 		if (damage < 0) {
 			return - heal (-damage, damageDealer, source);
 		}
-		if (!vulnerable || damage == 0 || m_curHealth == 0) {
+		if (!vulnerable || damage == 0 || m_curHealth == 0 || InvulnerabilityBuff.protects (this)) {
 			return 0;
 		}
 		if (damage < m_curHealth) {

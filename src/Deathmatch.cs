@@ -139,7 +139,7 @@ public class Deathmatch : GameMode
         }
         else
         {
-            if (m_gameStatus == GameStatus.Waiting || m_gameStatus == GameStatus.Ended)
+            if (m_gameStatus == GameStatus.NotStarted || m_gameStatus == GameStatus.Ended)
             { //always show score if match hasn't started
                 m_scoreScreen.Show = true;
             }

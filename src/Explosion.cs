@@ -55,7 +55,7 @@ public class Explosion : MonoBehaviour {
 		if( (lc != null && lc.OwningPlayer == m_player) || a_deObject == m_player)
 			return canHurtOwner;
 
-		if(a_deObject.getTeam() == Player.Team.SPECTATOR)
+		if(a_deObject.getTeam() == Team.NoTeam)
 			return true;
 		
 		if(a_deObject.getTeam() == m_player.getTeam())

@@ -91,7 +91,7 @@ public class HitScanWeapon : Weapon
 
 	void OnPhotonPlayerConnected(PhotonPlayer a_pp)
 	{
-		photonView.RPC("setWeaponScript", a_pp, (int)LoadedWeapon.WeaponTypes.HitScanWeapon);
+		photonView.RPC("setWeaponScript", a_pp, (int)LoadedWeapon.WeaponTypes.HitScan);
 	}
 	
 	protected static int compareRayCastHitsByDistance(RaycastHit x, RaycastHit y)

@@ -337,7 +337,7 @@ public class LoadedUtility : LoadedLuaComponent
     /// </summary>
     private Texture2D loadImage(string a_filename)
     {
-        if(LorsaZaComponent)
+        if(NightNodeComponent)
         {
             return Resources.Load<Texture2D>(m_directory + a_filename.Split('.')[0]);
         }

@@ -111,7 +111,7 @@ public class LoadedWeapon : LoadedLuaComponent
     /// Creates a new instance of the loaded weapon.
     /// </summary>
     /// <param name="a_weapon">The weapon script to be used when creating the instance</param>
-    public LuaInterface.LuaTable getNewInstance(Weapon a_weapon)
+    public LuaTable getNewInstance(Weapon a_weapon)
     {
         setWeaponStats(a_weapon);
         if (!string.IsNullOrEmpty(m_prefabName))
@@ -129,18 +129,18 @@ public class LoadedWeapon : LoadedLuaComponent
             Debug.Log("Error casting results of \"new\" in the weapon \"" + a_weapon.getLuaFileName() + "\" to a LuaTable, is the return value correct?");
             Debug.Log(e.Message);
         }
-        catch (LuaInterface.LuaException e)
+        catch (LuaException e)
         {
             LuaVM.printLuaError("LoadedWeapon::getNewInstance(" + a_weapon + ")", e, false);
         }
         return null;
     }
 
-    public LuaInterface.LuaTable getNewLuaTable(Weapon a_weapon)
+    public LuaTable getNewLuaTable(Weapon a_weapon)
     {
         if(m_newFunc != null)
         {
-            return (LuaInterface.LuaTable) m_newFunc.Call(a_weapon)[0];
+            return (LuaTable) m_newFunc.Call(a_weapon)[0];
         }
         return null;
     }
@@ -492,7 +492,7 @@ public class LoadedWeapon : LoadedLuaComponent
     /// </summary>
     private Texture2D loadImage(string a_filename)
     {
-        if(LorsaZaComponent)
+        if(NightNodeComponent)
         {
             return Resources.Load<Texture2D>(m_directory + a_filename.Split('.')[0]);
         }

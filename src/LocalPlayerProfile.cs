@@ -98,9 +98,9 @@ public class LocalPlayerProfile : MonoBehaviour
                 }
             }
 
-            if (NightNodeServerConnection.getUserInstream() != null)
+            if (NightNodeServerConnection.getInstream().getUserInstream() != null)
             {
-                List<UserResponse> userReponses = NightNodeServerConnection.getUserInstream().getUserResponseList();
+                List<UserResponse> userReponses = NightNodeServerConnection.getInstream().getUserInstream().getUserResponseList();
                 for (int i = 0; i < userReponses.Count; )
                 {
                     if (userReponses[i].getResponseType() == UserPackets.LogoutResponse)

@@ -194,6 +194,17 @@ public class LoginForm : MenuForm
 
     private void loginResponse(UserResponse a_userResponse)
     {
+        if (m_mainMenu.WaitingForServer)
+        {
+            m_mainMenu.WaitMessage = string.Empty;
+            m_mainMenu.WaitingForServer = false;
+            if (a_userResponse.getSucceeded())
+                LocalPlayerProfile.getInstance().loginPlayer(m_playerName);
+            if (a_userResponse.getResult() == 7)
+                LocalPlayerProfile.getInstance().logoutPlayer(); // keeps the name for the new password
+            if (!a_userResponse.getSucceeded() || a_userResponse.getResult() == 7)
+                m_mainMenu.setUserResponse(a_userResponse);
+        }
     }
 
     private void verificationResponse(UserResponse a_userResponse)

@@ -125,7 +125,7 @@ public class LuaVM
     /// <param name="a_functionName">The function which invoked the exception</param>
     /// <param name="a_le">The exception that was encountered</param>
     /// <param name="a_break">Wether or not to stop script execution</param>
-    public static void printLuaError(string a_functionName, LuaException a_le, bool a_break)
+    public static void printLuaError(string a_functionName, LuaException a_le, bool a_break = false)
     {
         throw a_le;
     }

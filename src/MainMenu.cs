@@ -77,6 +77,8 @@ public class MainMenu : MonoBehaviour
         m_buttonRect = new Rect(m_boxRect.x + m_boxRect.width / 2 - 100, m_boxRect.y + m_boxRect.height - 90, 200, 30);
 
         m_versionRect = new Rect(20, 20, 300, 60);
+
+        NightNodeServerConnection.connect();
     }
 
     public void OnGUI()
@@ -123,9 +125,9 @@ public class MainMenu : MonoBehaviour
             m_setNameForm.showGui();
         }
 
-        if (!LorsaZaServerConnection.getIsConnected())
+        if (!NightNodeServerConnection.getIsConnected())
         {
-            if (LorsaZaServerConnection.getIsConnectingToServer())
+            if (NightNodeServerConnection.getIsConnectingToServer())
             {
                 GUI.enabled = true;
                 GUI.Box(m_boxRect, string.Empty);
@@ -134,7 +136,7 @@ public class MainMenu : MonoBehaviour
                 {
                     WaitingForServer = false;
                     WaitMessage = null;
-                    LorsaZaServerConnection.cancelConnect();
+                    NightNodeServerConnection.cancelConnect();
                 }
                 else
                     GUI.enabled = false;

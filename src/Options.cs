@@ -691,6 +691,9 @@ public static class Options {
 	public static void parseShowKillText (string a_value) {
 		ShowKillText = readBool(a_value);
 	}
+	public static void parseMasterServerIp (string a_value) {
+		MasterServerIp = a_value;
+	}
 	
 	// parse key bindings
 	public static void parsePrimaryFire (string a_value) {

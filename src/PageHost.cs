@@ -91,7 +91,7 @@ public class PageHost : MonoBehaviour {
             {
                 for (int cIndex = 0; cIndex < weaponFileNames.Length; ++cIndex)
                 {
-                    LoadedWeapon weapon = (LoadedWeapon)PerplexLua.LuaVM.getInstance().getNamespaceObject(weaponFileNames[cIndex]);
+                    LoadedWeapon weapon = (LoadedWeapon)LuaVM.getInstance().getNamespaceObject(weaponFileNames[cIndex]);
                     if (weapon == null)
                     {
                         weaponSelections.setButtonText(cIndex, "Error loading " + weaponFileNames[cIndex]);
@@ -127,7 +127,7 @@ public class PageHost : MonoBehaviour {
             {
                 for (int cIndex = 0; cIndex < utilityFileNames.Length; ++cIndex)
                 {
-                    LoadedUtility utility = (LoadedUtility)PerplexLua.LuaVM.getInstance().getNamespaceObject(utilityFileNames[cIndex]);
+                    LoadedUtility utility = (LoadedUtility)LuaVM.getInstance().getNamespaceObject(utilityFileNames[cIndex]);
                     if (utility == null)
                     {
                         utilitySelections.setButtonText(cIndex, "Error loading " + utilityFileNames[cIndex]);

@@ -130,6 +130,17 @@ public class PasswordResetForm : MenuForm{
     }
 
     void updatePassResponse(UserResponse a_userResponse){
+        if(m_mainMenu.WaitingForServer){
+            m_mainMenu.WaitMessage = string.Empty;
+            m_mainMenu.WaitingForServer = false;
+            if(a_userResponse.getSucceeded()){
+                m_mainMenu.setUserResponse(null);
+                m_mainMenu.hidePasswordReset();
+                LocalPlayerProfile.getInstance().loginPlayer(LocalPlayerProfile.getInstance().PlayerName);
+            }
+            else
+                m_mainMenu.setUserResponse(a_userResponse);
+        }
     }
 
     void OnResolutionChanged(Resolution a_resolution){

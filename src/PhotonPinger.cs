@@ -95,7 +95,7 @@ public class PhotonPinger : Photon.MonoBehaviour{
 					m_lastIndex = 0;
 				}
 
-				if(PhotonNetwork.isMasterClient){
+				if(PhotonNetwork.isMasterClient && PhotonNetwork.inRoom){
 					var hash = PhotonNetwork.room.customProperties;
 					hash["ping"] = AveragePing;
 					PhotonNetwork.room.SetCustomProperties(hash);

@@ -68,7 +68,7 @@ public class PlayerIK : MonoBehaviour {
 	void OnAnimatorIK(int layerIndex) {
         // find the player and caches it
 		if (player == null) {
-			player = transform.getComponentFromParent<Player>();
+			player = transform.GetComponentFromParent<Player>();
             if (player == null) {
                 Debug.Log("PlayerIK cannot find player", this);
                 return;

@@ -352,7 +352,7 @@ public abstract class Projectile : LuaComponent {
 		// The object is a part of the owner instance
 		if ((luaComp != null && luaComp.OwningPlayer == OwningPlayer) || a_deObject == OwningPlayer) {
 			return m_canHurtOwner;
-		} else if (a_deObject.getTeam() == Enums.TEAMTYPE.NONE) {
+		} else if (a_deObject.getTeam() == Team.NoTeam) {
 			return true;
 		} else if (a_deObject.getTeam() == OwningPlayer.getTeam()) {
 			return m_friendlyFire;
@@ -947,7 +947,7 @@ public abstract class Projectile : LuaComponent {
 	[RPC]
 	public GameObject instantiateProjectilePrefab(string a_prefabName, bool a_network = false) {
 		if (PhotonNetwork.isMasterClient && a_network) {
-			photonView.RPC("setProjectilePrefab", PhotonTargets.Others, a_prefabName);
+			photonView.RPC("instantiateProjectilePrefab", PhotonTargets.Others, a_prefabName, false);
 		}
 
 		GameObject g = (GameObject)Instantiate(m_loadedLuaComponent.getPreloadedProjectile(a_prefabName), transform.position, transform.rotation);

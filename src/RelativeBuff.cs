@@ -2,7 +2,7 @@ public class RelativeBuff : StatBuff
 {
 	public string statName;
 	public float factor;
-	public RelativeBuff (string name, float factor, IBuffCondition bc) : base(bc)
+	public RelativeBuff (string name, float factor, IBuffCondition bc = null) : base(bc)
 	{
 		this.statName = name;
 		this.factor = factor;

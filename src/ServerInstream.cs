@@ -25,6 +25,7 @@ public class ServerInstream
     {
         //Spawn new thread to listen to incoming data
         m_thread = new Thread(poll);
+        m_thread.IsBackground = true; // Unity ended such threads with the program; .NET waits for foreground threads
         m_thread.Start();
     }
 
@@ -44,6 +45,21 @@ public class ServerInstream
     }
 
     private void poll()
+    {
+        try
+        {
+            readPackets();
+        }
+        catch (IOException)
+        {
+            // The server closed the connection. (Unity only logged a thread's exception, .NET would end the program.)
+            disconnect();
+        }
+        //Wait for thread to end for 1s and then finish
+        m_thread.Join(1000);
+    }
+
+    private void readPackets()
     {
         while (!m_shouldStop)
         {
@@ -71,8 +87,6 @@ public class ServerInstream
                 Debug.Log("End Character Mismatch!");
             }
         }
-        //Wait for thread to end for 1s and then finish
-        m_thread.Join(1000);
     }
 
     public int readInt32()

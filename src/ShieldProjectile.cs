@@ -71,7 +71,7 @@ public class ShieldProjectile : Projectile {
 	public bool canProjectilePass ( Projectile projectile ) {
 		if ( m_canProjectilePassFunc != null ) {
 			try {
-				object[] returns = m_canProjectilePassFunc.call ( new object[] { projectile }, new Type[] { typeof ( bool ) } );
+				object[] returns = m_canProjectilePassFunc.Call ( projectile );
 				if ( returns.Length > 0 ) {
 					if ( returns [ 0 ] is bool ) { // Lua doesn't necessarily know when we're sending a boolean
 						return ( bool ) returns [ 0 ];

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps the mouse cursor inside the game window while Options.ConfineCursor is set. The window here is the
+/// device stand-in's screen, which the cursor cannot leave, so confining is remembering the setting, re-applied
+/// whenever the game gets the focus back.
+/// </summary>
+public class ConfineMouse : MonoBehaviour
+{
+    private bool m_confined;
+
+    void Start()
+    {
+        updateConfine();
+    }
+
+    void OnApplicationFocus(bool a_focused)
+    {
+        if (a_focused)
+            updateConfine();
+    }
+
+    /// <summary>
+    /// Applies Options.ConfineCursor.
+    /// </summary>
+    public void updateConfine()
+    {
+        m_confined = Options.ConfineCursor;
+    }
+}

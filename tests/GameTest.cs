@@ -1,0 +1,80 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a fresh engine with the host's scenes and default options, in an empty working directory
+/// (options.ini lives there).
+/// </summary>
+public abstract class GameTest
+{
+	protected GameTest()
+	{
+		Directory.SetCurrentDirectory(newDirectory());
+		EngineHost.reset();
+		foreach (PropertyInfo option in typeof(Options).GetProperties(BindingFlags.Public | BindingFlags.Static))
+			if (option.CanWrite)
+				option.SetValue(null, option.PropertyType.IsValueType ? Activator.CreateInstance(option.PropertyType) : null);
+		typeof(Options).GetMethod("setDefaultOptions", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		Options.setDefaultKeyBindings();
+		Scenes.registerAll();
+	}
+
+	static string newDirectory()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "orbitalgear-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	/// <summary>
+	/// The Options class as a fresh start of the game loads it from options.ini.
+	/// </summary>
+	protected static Type freshOptions()
+	{
+		AssemblyLoadContext context = new AssemblyLoadContext("fresh start", true);
+		return context.LoadFromAssemblyPath(typeof(Options).Assembly.Location).GetType("Options");
+	}
+
+	/// <summary>
+	/// Runs host commands as the program reads them from standard input.
+	/// </summary>
+	protected static void run(params string[] a_commands)
+	{
+		foreach (string c in a_commands)
+			Assert.True(Program.runCommand(c), c);
+	}
+
+	/// <summary>
+	/// Starts the program itself in a new working directory with the given options.ini, feeds it the commands and returns
+	/// what it printed.
+	/// </summary>
+	protected static string runProgram(string a_optionsIni, params string[] a_commands)
+	{
+		string dir = newDirectory();
+		File.WriteAllText(Path.Combine(dir, "options.ini"), a_optionsIni);
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"")
+		{
+			WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true
+		};
+		using (Process p = Process.Start(start))
+		{
+			p.StandardInput.Write(string.Join("\n", a_commands) + "\n");
+			p.StandardInput.Close();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
+	}
+
+	protected static string screen()
+	{
+		return string.Join("\n", EngineHost.screen());
+	}
+}
