@@ -22,15 +22,14 @@ public static class DeathmatchLevel
 		EngineHost.registerScene(NAME, build);
 	}
 
-	static void build()
+	// Main, the player camera with the loadout screen, the Deathmatch mode with its score screen: what every Deathmatch level holds
+	internal static void buildMatch()
 	{
 		// Main first: its Awake starts the test mode before the game mode wakes (Main.Awake -> GameMode.Awake)
 		GameObject main = new GameObject("Main");
 		main.AddComponent<PhotonView>().viewID = 1;
 		main.AddComponent<Main>();
 		main.AddComponent<CameraHandler>();
-		Prefabs.child(main, "GameMenu", Vector3.zero).AddComponent<GameMenu>().gameObject.SetActive(false);
-		Prefabs.child(main, "OptionsMenu", Vector3.zero).AddComponent<OptionsMenu>().gameObject.SetActive(false);
 		Prefabs.child(main, "HurtIndicator", Vector3.zero).AddComponent<HurtIndicator>();
 
 		// the player camera: at +z looking back at the level plane (screen left is +x, as FreeControl's keys have it)
@@ -42,6 +41,8 @@ public static class DeathmatchLevel
 		cam.AddComponent<PlayerCamera>().staticOffset = new Vector3(0, 0, 40);
 		Prefabs.quad(cam, "ImageColor", new Vector3(0, 0, 0.5f), new Vector3(1.2f, 0.7f, 1)).gameObject.AddComponent<ImageColor>();
 		loadoutScreen(cam);
+		DeathmatchHud.build(cam);
+		GameMenus.add(main, cam);
 
 		GameObject mode = new GameObject("Deathmatch");
 		mode.AddComponent<PhotonView>().viewID = 2;
@@ -49,6 +50,12 @@ public static class DeathmatchLevel
 		dm.scoreForKill = 1;
 		dm.scoreForSuicide = -1;
 		dm.m_scoreScreen = scoreScreen();
+		SteamObject.add();
+	}
+
+	internal static void build()
+	{
+		buildMatch();
 
 		planet("Planet", new Vector3(0, 0, 0), 10, 30, 3);
 		planet("Moon", new Vector3(0, 26, 0), 4, 8, 4);
@@ -85,7 +92,7 @@ public static class DeathmatchLevel
 	}
 
 	// a round planet of the given world radius: scaled unit sphere collider, gravity, scene photon view
-	static void planet(string a_name, Vector3 a_position, float a_radius, float a_strength, int a_viewId)
+	internal static void planet(string a_name, Vector3 a_position, float a_radius, float a_strength, int a_viewId)
 	{
 		GameObject g = new GameObject(a_name) { tag = "Planet", layer = LayerMask.NameToLayer("Environment") };
 		g.transform.position = a_position;
@@ -99,7 +106,7 @@ public static class DeathmatchLevel
 	}
 
 	// the loadout screen, in front of the camera (camera-local units; 10 ahead the view is about 20.5 x 11.5)
-	static void loadoutScreen(GameObject a_camera)
+	internal static void loadoutScreen(GameObject a_camera)
 	{
 		GameObject g = Prefabs.child(a_camera, "LoadoutScreen", new Vector3(0, 0, 10));
 		g.AddComponent<AudioSource>().playOnAwake = false;
@@ -107,9 +114,15 @@ public static class DeathmatchLevel
 		screen.textureParamName = "_MainTex";
 		screen.deploySuccess = Prefabs.clips("deploy_success")[0];
 		screen.deployFailure = Prefabs.clips("deploy_failure")[0];
+		// its legacy clips: the disappear clip ends by deactivating the screen (Start hides it the same way)
+		Animation animation = g.AddComponent<Animation>();
+		screen.appearAnimation = "LoadoutAppear";
+		screen.disappearAnimation = "LoadoutDisappear";
+		animation.AddClip(activeClip(1), screen.appearAnimation);
+		animation.AddClip(activeClip(0), screen.disappearAnimation);
 		screen.m_instructionText = Prefabs.text(g, "Instructions", new Vector3(0, 5, 0), "", 0.06f, TextAnchor.MiddleCenter);
 
-		screen.m_weaponGrid = grid<WeaponGrid>(g, "WeaponGrid", new Vector3(-9.2f, 3.8f, 0), 3);
+		screen.m_weaponGrid = grid<WeaponGrid>(g, "WeaponGrid", new Vector3(-9.2f, 3.8f, 0), 4);
 		screen.m_weaponGrid.m_clickSound = Prefabs.clips("click")[0];
 		SingleSelectionGrid utilities = grid<SingleSelectionGrid>(g, "UtilityGrid", new Vector3(5.5f, 3.8f, 0), 2);
 		utilities.m_clickSound = Prefabs.clips("click")[0];
@@ -148,7 +161,7 @@ public static class DeathmatchLevel
 	}
 
 	// a selection grid of a_columns buttons a row, 4 rows (button centres 2 apart, rows 1.25 apart), no buttons yet
-	static T grid<T>(GameObject a_parent, string a_name, Vector3 a_position, int a_columns) where T : SelectionButtonGrid
+	internal static T grid<T>(GameObject a_parent, string a_name, Vector3 a_position, int a_columns) where T : SelectionButtonGrid
 	{
 		T grid = Prefabs.child(a_parent, a_name, a_position).AddComponent<T>();
 		Scenes.set(grid, "buttonPrefab", Prefabs.asset("Prefabs/SelectionButton").GetComponent<SelectionButton>());
@@ -167,6 +180,14 @@ public static class DeathmatchLevel
 		NumberBarShader bar = Prefabs.quad(a_panel, a_stat + "Bar", a_position + new Vector3(2.4f, 0, 0), new Vector3(2, 0.3f, 1)).gameObject.AddComponent<NumberBarShader>();
 		bar.numberText = Prefabs.text(a_panel, a_stat + "Number", a_position + new Vector3(3.6f, 0, 0), "", 0.04f, TextAnchor.MiddleLeft);
 		return bar;
+	}
+
+	// a legacy clip of half a second that keys the object's active state from shown to a_end
+	static AnimationClip activeClip(float a_end)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.SetCurve("", typeof(GameObject), "m_IsActive", AnimationCurve.Linear(0, 1, 0.5f, a_end));
+		return clip;
 	}
 
 	static ParticleSystem notification(GameObject a_panel)

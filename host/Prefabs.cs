@@ -68,6 +68,7 @@ public static class Prefabs
 		player.m_explosion = asset("Particles/PlayerExplosion");
 		player.m_jumpSounds = clips("jump");
 		player.m_landSounds = clips("land");
+		GameMenus.addToAvatar(g);
 		return g;
 	}
 

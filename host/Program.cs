@@ -58,7 +58,7 @@ public static class Program
 				else
 					Application.LoadLevel(arg);
 				break;
-			case "room": PhotonNetwork.hostAddRoom(args[0], int.Parse(args[1]), int.Parse(args[2]), int.Parse(args[3])); break;
+			case "room": MenuScene.addRoom(args[0], int.Parse(args[1]), int.Parse(args[2]), int.Parse(args[3])); break;
 			case "player": Scenes.joinPlayer(arg); break;
 			case "quit": Application.Quit(); break;
 			default: return false;

@@ -139,10 +139,6 @@ public abstract class GameMode : Photon.MonoBehaviour {
     }
 
     public virtual void Update() {
-        if (IsSpectating && Input.GetKeyDown(KeyCode.Escape)) {
-            IsSpectating = false;
-        }
-
         if (m_localPlayer != null && m_localPlayer.getIsDeadOrInactive()) {
             if (m_loadoutScreen.getShouldShow()) {
                 if (Input.GetKeyDown(KeyCode.Space)) {
@@ -157,6 +153,11 @@ public abstract class GameMode : Photon.MonoBehaviour {
         // Toggle the Menu.
         if (Input.GetKeyDown(KeyCode.Escape) && !isChatting () && !IsSpectating && !GameMenu.Show) {
             GameMenu.Show = true;
+        }
+
+        // Escape ends spectating (after the menu check, so that the same key does not open the menu).
+        if (IsSpectating && Input.GetKeyDown(KeyCode.Escape)) {
+            IsSpectating = false;
         }
 
         if (m_gameStatus == GameStatus.Started) {

@@ -7,6 +7,7 @@ public class KeyRebinder : MonoBehaviour
 	public string m_optionName;
 	private PropertyInfo m_optionProp;
 	private SelectionButton m_button;
+	private int m_clickFrame; // the click that starts the listening is no binding
 
 	void Awake()
 	{
@@ -45,7 +46,7 @@ public class KeyRebinder : MonoBehaviour
 
 	void OnGUI()
 	{
-		if (Event.current != null)
+		if (Event.current != null && Time.frameCount > m_clickFrame)
 		{
 			bool bindKey = false;
 
@@ -68,7 +69,7 @@ public class KeyRebinder : MonoBehaviour
 				}
 			}
 
-			if (Event.current.isMouse)
+			if (Event.current.type == EventType.MouseDown)
 			{
 				switch (Event.current.button)
 				{
@@ -112,6 +113,7 @@ public class KeyRebinder : MonoBehaviour
 	private void onButtonClick(Button a_button)
 	{
 		this.enabled = true;
+		m_clickFrame = Time.frameCount;
 	}
 
 	public void updateButtonText()

@@ -69,6 +69,9 @@ public class MainMenu : MonoBehaviour
 
         m_setNameForm = this.GetOrAddComponent<SetNameForm>();
         m_setNameForm.setMainMenu(this);
+        (m_loginForm = this.GetOrAddComponent<LoginForm>()).setMainMenu(this);
+        (m_registerForm = this.GetOrAddComponent<RegisterForm>()).setMainMenu(this);
+        (m_passResetForm = this.GetOrAddComponent<PasswordResetForm>()).setMainMenu(this);
 
         m_boxRect = new Rect(Options.CurrentResolution.width / 2f - Options.CurrentResolution.width / 4f / 2f,
             Options.CurrentResolution.height / 2f - Options.CurrentResolution.height / 3.5f,
@@ -122,7 +125,12 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            m_setNameForm.showGui();
+            m_loginForm.showGui();
+            m_registerForm.showGui();
+            if (PasswordReset)
+                m_passResetForm.showGui();
+            else
+                m_setNameForm.showGui();
         }
 
         if (!NightNodeServerConnection.getIsConnected())

@@ -4,7 +4,7 @@ using System.Threading;
 using UnityEngine;
 
 /// <summary>
-/// The connection to the game's account server (Options.MasterServerIp, port PORT). The main menu starts it with connect();
+/// The connection to the game's account server (Options.MasterServerIp: "host" for port PORT, or "host:port"). The main menu starts it with connect();
 /// it connects in the background, then ServerInstream reads the server's packets on its own thread.
 /// </summary>
 public static class NightNodeServerConnection
@@ -39,19 +39,19 @@ public static class NightNodeServerConnection
             m_tcpClient = new TcpClient();
         }
         TcpClient tcpClient = m_tcpClient;
-        string host = Options.MasterServerIp;
-        Thread thread = new Thread(() => connectToServer(tcpClient, host));
+        string[] address = Options.MasterServerIp.Split(':');
+        Thread thread = new Thread(() => connectToServer(tcpClient, address[0], address.Length > 1 ? int.Parse(address[1]) : PORT));
         thread.IsBackground = true;
         thread.Start();
         // a near server is connected before the menu's first frame; a far or missing one does not hold the menu up
         thread.Join(CONNECT_WAIT_MS);
     }
 
-    private static void connectToServer(TcpClient a_tcpClient, string a_host)
+    private static void connectToServer(TcpClient a_tcpClient, string a_host, int a_port)
     {
         try
         {
-            if (!a_tcpClient.ConnectAsync(a_host, PORT).Wait(CONNECT_TIMEOUT_MS))
+            if (!a_tcpClient.ConnectAsync(a_host, a_port).Wait(CONNECT_TIMEOUT_MS))
             {
                 throw new TimeoutException("no answer");
             }

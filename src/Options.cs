@@ -502,6 +502,9 @@ public static class Options {
 					object value = method.Invoke(null, null);
 					if (value is float) { // floats require special care to make them locale independent
 						output.WriteLine(method.Name.Substring(4) + " = " + ((float)value).ToString("0.000"));
+					} else if (value is Color) { // colours are read back as RRGGBBAA
+						Color32 c = (Color)value;
+						output.WriteLine(method.Name.Substring(4) + " = " + c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2") + c.a.ToString("X2"));
 					} else {
 						output.WriteLine(method.Name.Substring(4) + " = " + value.ToString());
 					}
@@ -550,10 +553,10 @@ public static class Options {
 		ChatWindowHeight = readFloat(a_value);
 	}
 	
-	public static void parseChatXPosition (string a_value) {
+	public static void parseChatWindowX (string a_value) {
 		ChatWindowX = readFloat(a_value);
 	}
-	public static void parseChatYPosition (string a_value) {
+	public static void parseChatWindowY (string a_value) {
 		ChatWindowY = readFloat(a_value);
 	}
 	
@@ -723,6 +726,9 @@ public static class Options {
 	public static void parseUseKey (string a_value) {
 		UseKey = (KeyCode) Enum.Parse(typeof(KeyCode), a_value);
 	}
+	public static void parseChangeTeamKey (string a_value) {
+		ChangeTeamKey = (KeyCode) Enum.Parse(typeof(KeyCode), a_value);
+	}
 	// alternative keybinds
 	public static void parseAltPrimaryFire (string a_value) {
 		AltPrimaryFire = (KeyCode) Enum.Parse(typeof(KeyCode), a_value);
@@ -750,6 +756,9 @@ public static class Options {
 	}
 	public static void parseAltUseKey (string a_value) {
 		AltUseKey = (KeyCode) Enum.Parse(typeof(KeyCode), a_value);
+	}
+	public static void parseAltChangeTeamKey (string a_value) {
+		AltChangeTeamKey = (KeyCode) Enum.Parse(typeof(KeyCode), a_value);
 	}
 	
 	public static void parseSkipIntro (string a_value) {

@@ -120,9 +120,7 @@ public class OptionsScreen : MonoBehaviour
         }
 
         //Set which anti aliasing level is currently being used.
-        float aaLevel = Mathf.Log((float)m_aaQuality)/Mathf.Log(2.0f);
-        if (aaLevel == float.NegativeInfinity) aaLevel = 0;
-        m_aaComboBoxControl.setSelectedItemIndex((int)aaLevel);
+        m_aaComboBoxControl.setSelectedItemIndex(m_aaQuality);
 
         //Set which window mode is being used.
         m_windowModeComboBoxControl.setSelectedItemIndex(m_windowMode);
@@ -206,7 +204,7 @@ public class OptionsScreen : MonoBehaviour
         rect.y += 35;
 
         //Anti-alias dropdown.
-        m_aaQuality = (int)Mathf.Pow(2, guiDropDown(rect, m_aaComboBoxControl, "Anti-Alias", m_aaComboBox, m_comboBoxStyle));
+        m_aaQuality = guiDropDown(rect, m_aaComboBoxControl, "Anti-Alias", m_aaComboBox, m_comboBoxStyle);
         rect.y += 50;
 
         m_bloomQuality = guiDropDown(rect, m_bloomComboBoxControl, "Bloom Quality", m_bloomComboBox, m_comboBoxStyle);
@@ -317,6 +315,7 @@ public class OptionsScreen : MonoBehaviour
         Options.AnisotrophicFiltering = m_afEnabled;
 
         Options.ShowNameplates = m_useNameplates;
+        Options.ShowKillText = m_useKillText;
 
         //Window options.
         Options.WindowMode = m_windowMode;

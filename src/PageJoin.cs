@@ -141,6 +141,7 @@ public class PageJoin : MonoBehaviour
         if (serverSelection != null) {
             serverSelection.ButtonCount = filteredRooms.Length;
             serverSelection.setButtonsTexts(filteredRooms.convert(roomToButtonTexts));
+            updateJoinButtonText(); // the selection was made before the rows had their texts
         }
     }
 
@@ -333,7 +334,8 @@ public class PageJoin : MonoBehaviour
         var res = new List<RoomInfo>();
         foreach (var room in a_roomList)
         {
-            if (m_gameModeFilter.SelectedID == (int)room.customProperties["gameMode"])
+            // 0 is all modes, then CreateServer.GameModes in order
+            if (m_gameModeFilter.SelectedID - 1 == (int)room.customProperties["gameMode"])
             {
                 res.Add(room);
             }

@@ -180,7 +180,7 @@ public class ProjectileCreator
             return null;
         }
         if (a_owner != null)
-            projectile.setOwningPlayerById(a_owner.photonView.viewID);
+            projectile.setOwningPlayer(a_owner);
         projectile.setLuaFileName(a_loaded.getLuaFileName());
         return projectile;
     }

@@ -11,17 +11,25 @@ public abstract class TeamMode : GameMode {
     public GameObject m_prismWins;
     public ScoreScreen m_cubeScoreScreen;
     public ScoreScreen m_prismScoreScreen;
+    /// <summary>
+    /// The loadout screen's button that lets a dead player watch the others (SiegeSpectating) until Escape.
+    /// </summary>
+    public Button m_spectateButton;
 
     protected List<Player> m_cubeTeam = new List<Player>();
     protected List<Player> m_prismTeam = new List<Player>();
     protected List<Player> m_unteamed = new List<Player>();
 
     private AllChat m_allChat;
+    private TeamChat m_teamChat;
     private bool m_settingTeam;
 
     public override void Awake() {
         base.Awake();
         m_allChat = gameObject.GetOrAddComponent<AllChat>();
+        m_teamChat = gameObject.GetOrAddComponent<TeamChat>();
+        if (m_spectateButton != null)
+            m_spectateButton.addListener(gameObject);
         if (m_cubeScoreScreen != null)
             m_cubeScoreScreen.setGameMode(this);
         if (m_prismScoreScreen != null)
@@ -30,9 +38,13 @@ public abstract class TeamMode : GameMode {
 
     /// <summary>
     /// Keeps the team lists up to date; the master puts players without a team into the smaller team.
+    /// A dead local player asks to change team with the change-team key.
     /// </summary>
     public override void Update() {
         base.Update();
+        if (m_localPlayer != null && m_localPlayer.getIsDeadOrInactive() && !isChatting()
+            && (Input.GetKeyDown(Options.ChangeTeamKey) || Input.GetKeyDown(Options.AltChangeTeamKey)))
+            requestTeamChange(m_localPlayer.getTeam() == Team.Cube ? Team.Prism : Team.Cube);
         if (m_serverData == null)
             return;
         foreach (Player player in m_serverData.getPlayerList()) {
@@ -43,12 +55,33 @@ public abstract class TeamMode : GameMode {
         }
     }
 
+    /// <summary>
+    /// Return starts the chat to all, Shift+Return the chat to the own team.
+    /// </summary>
     protected override void OnGUI() {
         base.OnGUI();
-        if (canStartChat() && !m_allChat.isChatting() && m_localPlayer != null && Event.current.Equals(Event.KeyboardEvent("return"))) {
-            m_allChat.startChatting();
-            m_localPlayer.enableInput(false);
-            Event.current.Use();
+        if (canStartChat() && !isChatting() && m_localPlayer != null) {
+            bool all = Event.current.Equals(Event.KeyboardEvent("return"));
+            if (all || Event.current.Equals(Event.KeyboardEvent("#return"))) {
+                if (all)
+                    m_allChat.startChatting();
+                else
+                    m_teamChat.startChatting();
+                m_localPlayer.enableInput(false);
+                Event.current.Use();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The spectate button makes the dead local player spectate; others go to GameMode.
+    /// </summary>
+    public override void onButtonClick(Button a_button) {
+        if (a_button == m_spectateButton) {
+            IsSpectating = true;
+            m_loadoutScreen.setShouldShow(false);
+        } else {
+            base.onButtonClick(a_button);
         }
     }
 
@@ -72,6 +105,14 @@ public abstract class TeamMode : GameMode {
                 m_settingTeam = false;
             }
         }
+    }
+
+    // the master moves the local player at once (in test mode its view has no id); a client asks the master
+    private void requestTeamChange(Team a_team) {
+        if (PhotonNetwork.isMasterClient)
+            setTeamForPlayer(m_localPlayer, a_team);
+        else
+            photonView.RPC("requestJoinTeam", PhotonTargets.MasterClient, m_localPlayer.photonView.viewID, (int)a_team);
     }
 
     /// <summary>
@@ -119,6 +160,7 @@ public abstract class TeamMode : GameMode {
 
     /// <summary>
     /// Adds to a stat of a score on the master and sends the new value to the other clients. Ignores a null score.
+    /// The master sets its own copy directly (in test mode the local player's view has no id to be found by).
     /// </summary>
     public void addAndSyncStat(PlayerScore a_score, PlayerScore.Stat a_stat, float a_value) {
         if (a_score == null || !PhotonNetwork.isMasterClient)
@@ -126,11 +168,11 @@ public abstract class TeamMode : GameMode {
         int viewId = a_score.getPlayer().photonView.viewID;
         if (PlayerScore.statIsFloat(a_stat)) {
             float value = a_score.getStatFloat(a_stat) + a_value;
-            setFloatStatForPlayer(viewId, (int)a_stat, value);
+            a_score.setStat(a_stat, value);
             photonView.RPC("setFloatStatForPlayer", PhotonTargets.Others, viewId, (int)a_stat, value);
         } else {
             int value = a_score.getStatInt(a_stat) + (int)a_value;
-            setIntStatForPlayer(viewId, (int)a_stat, value);
+            a_score.setStat(a_stat, value);
             photonView.RPC("setIntStatForPlayer", PhotonTargets.Others, viewId, (int)a_stat, value);
         }
     }
@@ -174,11 +216,11 @@ public abstract class TeamMode : GameMode {
 
     protected override bool shouldShowLoadout() {
         return m_showLoadoutTime < Time.time && m_localPlayer.getIsDeadOrInactive() && !GameMenu.Show
-            && m_localPlayer.getTeam() != Team.Unteamed;
+            && m_localPlayer.getTeam() != Team.Unteamed && !IsSpectating;
     }
 
     protected override bool isChatting() {
-        return m_allChat.isChatting();
+        return m_allChat.isChatting() || m_teamChat.isChatting();
     }
 
     private List<Player> getTeamPlayers(Team a_team) {

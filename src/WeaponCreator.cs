@@ -247,7 +247,7 @@ public class WeaponCreator
                 continue;
             }
 
-            LoadedWeapon loadedWeapon = new LoadedWeapon(dirName, true);
+            LoadedWeapon loadedWeapon = new LoadedWeapon(dirName);
             try
             {
                 saveLuaFileAsString(dirName, false, false);

@@ -69,7 +69,7 @@ public class WeaponGrid : SelectionButtonGrid
 			else
 			{
 				for (int i = 0; i < selections.Length; i++)// see if there's a selection in this grid with the given ID
-					if (selections[selectionID] == buttonID)
+					if (selections[i] == buttonID)
 					{
 						selections.swap(selectionID, i);
 						return;

@@ -23,6 +23,8 @@ public abstract class GameTest
 				option.SetValue(null, option.PropertyType.IsValueType ? Activator.CreateInstance(option.PropertyType) : null);
 		typeof(Options).GetMethod("setDefaultOptions", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 		Options.setDefaultKeyBindings();
+		Options.CurrentResolution = new Resolution { width = Options.ResolutionWidth, height = Options.ResolutionHeight };
+		Options.parseMasterServerIp("127.0.0.1"); // the account server of the tests is on this machine
 		Scenes.registerAll();
 	}
 
@@ -58,7 +60,7 @@ public abstract class GameTest
 	protected static string runProgram(string a_optionsIni, params string[] a_commands)
 	{
 		string dir = newDirectory();
-		File.WriteAllText(Path.Combine(dir, "options.ini"), a_optionsIni);
+		File.WriteAllText(Path.Combine(dir, "options.ini"), "MasterServerIp = 127.0.0.1\n" + a_optionsIni);
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"")
 		{
 			WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true

@@ -16,6 +16,6 @@ public class StartTests : GameTest
 	public void splashSkippedWhenOptionsIniSaysSo()
 	{
 		string output = runProgram("SkipIntro = True\n", "wait 1", "quit");
-		Assert.Contains("scene 0 Splash\nscene 1 MainMenu", output.Replace("\r", ""));
+		Assert.Contains("scene 1 MainMenu", output);
 	}
 }

@@ -6,6 +6,9 @@ namespace LuaInterface
 {
     public class LuaState : NLua.Lua
     {
+        // strings cross as UTF-8, as uLua passes them (NLua's default is ASCII)
+        public LuaState() { State.Encoding = System.Text.Encoding.UTF8; }
+
         public new object[] DoFile(string fileName)
         {
             string path = fileName.EndsWith(".lua") || fileName.EndsWith(".txt") ? fileName.Substring(0, fileName.Length - 4) : fileName;

@@ -227,6 +227,9 @@ public static class PhotonNetwork
         return instantiate(a_owner, a_prefabName, a_position, a_rotation, 0, a_data);
     }
 
+    // Sees each RPC sent to another player (who does not exist here), as that player's client would receive it.
+    public static Action<PhotonPlayer, PhotonView, string, object[]> hostRpcTo;
+
     // An RPC that another player's client sends to this one.
     public static void hostRpcFrom(PhotonPlayer a_sender, PhotonView a_view, string a_methodName, params object[] a_parameters)
     {
@@ -235,6 +238,7 @@ public static class PhotonNetwork
 
     public static void hostReset()
     {
+        hostRpcTo = null;
         PhotonServerSettings = new ServerSettings();
         networkingPeer = new NetworkingPeer();
         automaticallySyncScene = false;

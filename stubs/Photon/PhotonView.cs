@@ -47,7 +47,9 @@ public class PhotonView : Photon.MonoBehaviour
 
     public void RPC(string a_methodName, PhotonPlayer a_targetPlayer, params object[] a_parameters)
     {
-        if (PhotonNetwork.canSend() && a_targetPlayer == PhotonNetwork.player) execute(PhotonNetwork.player, a_methodName, a_parameters);
+        if (!PhotonNetwork.canSend()) return;
+        if (a_targetPlayer == PhotonNetwork.player) execute(PhotonNetwork.player, a_methodName, a_parameters);
+        else if (PhotonNetwork.hostRpcTo != null) PhotonNetwork.hostRpcTo(a_targetPlayer, this, a_methodName, a_parameters);
     }
 
     // Runs the [RPC] method of that name on every MonoBehaviour of this object, as a received RPC from a_sender.

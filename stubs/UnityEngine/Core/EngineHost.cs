@@ -12,8 +12,9 @@ namespace UnityEngine
     public static class EngineHost
     {
         internal static List<(string name, Action build)> s_scenes = new List<(string, Action)>();
-        internal static Dictionary<string, Func<GameObject>> s_prefabs = new Dictionary<string, Func<GameObject>>();
-        internal static Dictionary<string, Object> s_assets = new Dictionary<string, Object>();
+        // resource paths ignore case, as in Unity
+        internal static Dictionary<string, Func<GameObject>> s_prefabs = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
+        internal static Dictionary<string, Object> s_assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         internal static List<GameObject> s_objects = new List<GameObject>();
         internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         internal static List<MonoBehaviour> s_pending = new List<MonoBehaviour>();
@@ -29,6 +30,7 @@ namespace UnityEngine
         public static string dataPath { get => s_dataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "Data"); set => s_dataPath = value; }
 
         public static void registerScene(string name, Action build) => s_scenes.Add((name, build));
+        public static string[] sceneNames => s_scenes.Select(s => s.name).ToArray();
         public static void registerPrefab(string path, Func<GameObject> build) { s_prefabs[path] = build; s_assets.Remove(path); }
         public static void registerAsset(string path, Object asset) => s_assets[path] = asset;
 
@@ -375,6 +377,6 @@ namespace UnityEngine
             EngineHost.quitRequested = true;
         }
         public static void OpenURL(string url) => Console.WriteLine("open url " + url);
-        public static void CaptureScreenshot(string filename, int superSize = 0) { }
+        public static void CaptureScreenshot(string filename, int superSize = 0) => File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
     }
 }

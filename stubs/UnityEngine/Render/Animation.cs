@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator, AvatarIKGoal, HumanBodyBones, Animation and Light (Unity 4): parameters are kept, nothing animates.
+// Stand-in for UnityEngine.Animator, AvatarIKGoal, HumanBodyBones, Animation (with its legacy clips) and Light (Unity 4): parameters are kept; a clip sets its end state.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -46,11 +46,45 @@ namespace UnityEngine
         public void SetLookAtPosition(Vector3 lookAtPosition) { }
     }
 
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
+            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+    }
+
+    // A legacy clip: curves on the object (relativePath "") or a descendant. Only GameObject "m_IsActive" is animated here.
+    public class AnimationClip : Object
+    {
+        internal List<(string path, System.Type type, string property, AnimationCurve curve)> m_curves = new();
+        public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve) =>
+            m_curves.Add((relativePath, type, propertyName, curve));
+    }
+
     public class Animation : Behaviour
     {
-        // There are no clips here: a played animation ends at once.
+        // A played clip ends at once: each curve takes its last key's value.
+        Dictionary<string, AnimationClip> m_clips = new();
         public bool isPlaying => false;
-        public bool Play(string animation) => true;
+        public void AddClip(AnimationClip clip, string newName) => m_clips[newName] = clip;
+        public bool Play(string animation)
+        {
+            if (!m_clips.TryGetValue(animation ?? "", out AnimationClip clip)) return false;
+            foreach (var c in clip.m_curves)
+            {
+                Transform t = c.path == "" ? transform : transform.Find(c.path);
+                if (t != null && c.type == typeof(GameObject) && c.property == "m_IsActive")
+                    t.gameObject.SetActive(c.curve.keys[c.curve.keys.Length - 1].value > 0.5f);
+            }
+            return true;
+        }
     }
 
     public class Light : Behaviour { }

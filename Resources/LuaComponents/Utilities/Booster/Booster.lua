@@ -1,5 +1,6 @@
 -- Booster: a few seconds of faster running, higher jumps and better air control.
 Booster.UtilityName = "Booster"
+Booster:setDescriptions({ English = "Three seconds of faster running, higher jumps and better air control.", Swedish = "Tre sekunder av snabbare löpning, högre hopp och bättre kontroll i luften." })
 Booster.Cooldown = 8
 Booster.MaxAmmo = 1
 Booster.ReloadTime = 8
@@ -15,6 +16,11 @@ end)
 
 Booster:bindConstructor(function(utility)
     local self = { this = utility }
+    -- the utility key activates it when its cooldown and ammo allow
+    utility.ActivationEnabled = true
+    function self.OnFireDown(source, target)
+        utility:activateIfAble(source, target)
+    end
     -- Runs on every client: each one keeps the owner's Stats.
     function self.OnLocalActivate(source, target)
         local timer = Buff.newBuffTimer(3)

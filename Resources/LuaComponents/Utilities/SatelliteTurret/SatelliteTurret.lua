@@ -1,5 +1,6 @@
 -- Satellite Turret: for a while a satellite circles the player and shoots the nearest enemy it can see.
 SatelliteTurret.UtilityName = "Satellite Turret"
+SatelliteTurret:setDescriptions({ English = "For eight seconds a satellite circles you and shoots the nearest enemy it can see.", Swedish = "I åtta sekunder cirklar en satellit runt dig och skjuter närmaste fiende den ser." })
 SatelliteTurret.Cooldown = 15
 SatelliteTurret.MaxAmmo = 1
 SatelliteTurret.ReloadTime = 15
@@ -15,6 +16,11 @@ end)
 
 SatelliteTurret:bindConstructor(function(utility)
     local self = { this = utility, activeUntil = 0, nextShot = 0 }
+    -- the utility key activates it when its cooldown and ammo allow
+    utility.ActivationEnabled = true
+    function self.OnFireDown(source, target)
+        utility:activateIfAble(source, target)
+    end
     function self.OnActivate(source, target)
         self.activeUntil = Time.time() + 8
     end

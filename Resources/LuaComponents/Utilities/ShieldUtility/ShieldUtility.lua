@@ -1,5 +1,6 @@
 -- Shield: a bubble around the player that stops enemy bullets for a few seconds.
 ShieldUtility.UtilityName = "Shield"
+ShieldUtility:setDescriptions({ English = "A bubble around you that stops enemy bullets for a few seconds.", Swedish = "En bubbla runt dig som stoppar fiendens kulor i några sekunder." })
 ShieldUtility.Cooldown = 10
 ShieldUtility.MaxAmmo = 1
 ShieldUtility.ReloadTime = 10
@@ -15,6 +16,11 @@ end)
 
 ShieldUtility:bindConstructor(function(utility)
     local self = { this = utility }
+    -- the utility key activates it when its cooldown and ammo allow
+    utility.ActivationEnabled = true
+    function self.OnFireDown(source, target)
+        utility:activateIfAble(source, target)
+    end
     function self.OnActivate(source, target)
         local shield = utility:instantiateProjectileWithNameAt("EnergyShield", source, Vector2.zero())
         if shield ~= nil then

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The Deathmatch level "dm_Block": a square ShapedPlanet (pulled toward by its LinearShapedGravity) with a round moon
+/// above it, one spawn point below the square and rectangular level bounds. Like dm_Orbit, opened directly it starts
+/// Main's offline test mode.
+/// Also adds a screen line for each playing player (what a person would see of it: where it is, where it stands).
+/// </summary>
+public static class ShapedLevel
+{
+	/// <summary>
+	/// The scene's name.
+	/// </summary>
+	public const string NAME = "dm_Block";
+
+	/// <summary>
+	/// Half the side of the square planet.
+	/// </summary>
+	public const float HALF_SIDE = 6;
+
+	/// <summary>
+	/// Registers the level with the engine stand-in and the players' screen lines.
+	/// </summary>
+	public static void register()
+	{
+		EngineHost.registerScene(NAME, build);
+		System.Func<IEnumerable<string>> before = EngineHost.extraScreenLines;
+		EngineHost.extraScreenLines = () => (before == null ? Enumerable.Empty<string>() : before()).Concat(playerLines());
+	}
+
+	static void build()
+	{
+		DeathmatchLevel.buildMatch();
+
+		// the square, its outline counter-clockwise; ShapedPlanet.Start builds its mesh collider
+		Vector2[] square = { new Vector2(HALF_SIDE, -HALF_SIDE), new Vector2(HALF_SIDE, HALF_SIDE), new Vector2(-HALF_SIDE, HALF_SIDE), new Vector2(-HALF_SIDE, -HALF_SIDE) };
+		GameObject block = new GameObject("Block") { tag = "Planet", layer = LayerMask.NameToLayer("Environment") };
+		block.AddComponent<PhotonView>().viewID = 3;
+		block.AddComponent<ShapedPlanet>().setPositions(square);
+		LinearShapedGravity gravity = block.AddComponent<LinearShapedGravity>();
+		Scenes.set(gravity, "vertexes", square);
+		Scenes.set(gravity, "edges", new[] { 0, 1, 1, 2, 2, 3, 3, 0 });
+		gravity.innerRadius = 1;
+		gravity.outerRadius = 8;
+		gravity.strength = gravity.innerStrength = 1;
+
+		DeathmatchLevel.planet("Moon", new Vector3(0, 14, 0), 3, 12, 4);
+
+		Prefabs.child(new GameObject("PlayerSpawnPoints"), "PlayerSpawnPoint", new Vector3(0, -9, 0)).AddComponent<PlayerSpawnPoint>();
+
+		GameObject boundsObject = new GameObject("LevelBoundsRectangle");
+		boundsObject.transform.position = new Vector3(0, 4, 0);
+		LevelBoundsRectangle bounds = boundsObject.AddComponent<LevelBoundsRectangle>();
+		bounds.halfSize = new Vector2(30, 25);
+		bounds.particleWarning = Prefabs.asset("Particles/OutOfBoundsWarning");
+	}
+
+	// `Player "name" (x,y) on Planet`: each live player's world position and the planet it stands on (or "in the air")
+	static IEnumerable<string> playerLines()
+	{
+		Main main = Object.FindObjectOfType<Main>();
+		if (main == null)
+			yield break;
+		foreach (Player p in main.getAllPlayers())
+			if (p != null && !p.getIsDeadOrInactive())
+				yield return string.Format(System.Globalization.CultureInfo.InvariantCulture, "Player \"{0}\" ({1:0.00},{2:0.00}) {3}",
+					p.name, p.transform.position.x, p.transform.position.y, p.CurrentPlanet == null ? "in the air" : "on " + p.CurrentPlanet.name);
+	}
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ModTests : GameTest, IDisposable
+{
+	public ModTests() { freshCreators(); }
+
+	public void Dispose() { freshCreators(); }
+
+	// the creators load the built-ins and the mods under Application.dataPath on first use, as a fresh start does
+	static void freshCreators()
+	{
+		foreach (Type t in new[] { typeof(WeaponCreator), typeof(UtilityCreator), typeof(ProjectileCreator) })
+			t.GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	// a mod folder <kind>/<name>/ under Application.dataPath: its script and one-colour pictures beside it
+	static void mod(string a_kind, string a_name, string a_lua, params (string file, Color colour)[] a_pictures)
+	{
+		string dir = Path.Combine(EngineHost.dataPath, a_kind, a_name);
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, a_name + ".lua"), a_lua);
+		foreach (var p in a_pictures)
+		{
+			Texture2D t = new Texture2D(4, 2);
+			t.SetPixels(Enumerable.Repeat(p.colour, 8).ToArray());
+			File.WriteAllBytes(Path.Combine(dir, p.file), t.EncodeToPNG());
+		}
+	}
+
+	// a weapon firing its own projectile, and a utility
+	static void blasterAndJetpack(string a_comment = "")
+	{
+		mod("Weapons", "Blaster", @"-- " + a_comment + @"
+Blaster.WeaponName = 'Blaster'
+Blaster.WeaponType = 'Projectile'
+Blaster.Projectile = 'BlasterBolt'
+Blaster.InitialVelocity = 40
+Blaster.MaxAmmo = 8
+Blaster.StartAmmo = 8
+Blaster:includeProjectile('BlasterBolt')
+Blaster:bindLoad(function()
+    Blaster:setUiPicture('Blaster.png')
+    Blaster:setBgPicture('BlasterBg.png')
+end)
+Blaster:bindConstructor(function(weapon) return { this = weapon } end)", ("Blaster.png", Color.red), ("BlasterBg.png", Color.blue));
+		mod("Projectiles", "BlasterBolt", @"
+BlasterBolt.ProjectileType = 'Bullet'
+BlasterBolt.Damage = 20
+BlasterBolt.Lifetime = 1
+BlasterBolt:addCollideWith('Player')
+BlasterBolt:bindConstructor(function(bullet)
+    bullet.rigidbody.constraints = 0
+    bullet:createSphereCollider(0.2)
+    return { this = bullet }
+end)");
+		mod("Utilities", "Jetpack", @"
+Jetpack.UtilityName = 'Jetpack'
+Jetpack:bindLoad(function() Jetpack:setUiPicture('Jetpack.png') Jetpack:setBgPicture('JetpackBg.png') end)
+Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jetpack.png", Color.green), ("JetpackBg.png", Color.blue));
+	}
+
+	// the middle of the last screen line that shows the text
+	static string at(string a_text)
+	{
+		string line = EngineHost.screen().Last(l => l.StartsWith("Text \"" + a_text + "\" ("));
+		int[] r = line.Substring(line.LastIndexOf('(') + 1).TrimEnd(')').Split(',').Select(int.Parse).ToArray();
+		return (r[0] + r[2] / 2) + " " + (r[1] + r[3] / 2);
+	}
+
+	[Fact]
+	public void modWeaponAndUtilityAreInTheLoadoutAndTheWeaponFires()
+	{
+		blasterAndJetpack();
+		run("scene " + DeathmatchLevel.NAME, "wait 401");
+		Assert.Contains("Text \"Jetpack\"", screen());
+		Assert.Equal(Color.red, ((LoadedWeapon)LuaVM.getInstance().getNamespaceObject("Blaster")).UiPicture.GetPixel(0, 0));
+		run("click " + at("Blaster"), "wait 2", "click " + at("Pulse Rifle") + " right", "wait 2", "click " + at("Jetpack"), "wait 2",
+			"press Space", "wait 260"); // spawn delay and spawn protection
+		Player player = Main.getInstance().getLocalPlayer();
+		Assert.Equal("Jetpack", player.Utility.getLuaFileName());
+		Weapon blaster = player.m_weaponSystem.getLeft();
+		Assert.Equal("Blaster", blaster.getLuaFileName());
+		run("mouse 900 300", "hold Mouse0", "wait 5");
+		Assert.Equal(7, blaster.CurrentAmmo);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<Projectile>(), p => p.getLuaFileName() == "BlasterBolt");
+	}
+
+	[Fact]
+	public void brokenModsAreReportedByNameAndTheOthersStillLoad()
+	{
+		mod("Weapons", "Broken", "Broken.WeaponName = 'Broken' this is no Lua");
+		mod("Utilities", "Faulty", "Faulty.UtilityName = nil .. 'x'");
+		blasterAndJetpack();
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { run("scene " + DeathmatchLevel.NAME, "wait 401"); }
+		finally { Console.SetOut(console); }
+		Assert.Contains("Error while creating weapon \"Broken\"", log.ToString());
+		Assert.Contains("Error while creating Utility \"Faulty\"", log.ToString());
+		string s = screen();
+		Assert.Contains("Text \"Failed to load Broken\"", s);
+		Assert.Contains("Text \"Blaster\"", s);
+		Assert.Contains("Text \"Jetpack\"", s);
+	}
+
+	// what the main menu holds once someone is logged in and what its host page does (PageHost.Start, startServer,
+	// OnCreatedRoom): the offered weapons' projectiles, the offered weapons and utilities, a room, the first level
+	static void host()
+	{
+		new GameObject("Profile").AddComponent<LocalPlayerProfile>().loginPlayer("Host");
+		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/ServerDataPrefab"));
+		run("wait 1");
+		ProjectileCreator.getInstance();
+		ServerData.getInstance().setAvailableWeapons(WeaponCreator.getInstance().getWeaponList());
+		ServerData.getInstance().setAvailableUtilities(UtilityCreator.getInstance().getUtilityList());
+		PhotonNetwork.CreateRoom("Host's game", new RoomOptions { maxPlayers = 8 }, null);
+		run("wait 1");
+		PhotonNetwork.LoadLevel(DeathmatchLevel.NAME);
+	}
+
+	// the joining player's game, another process: logged in, its own creators without the mods, in the host's room
+	// and level; returns the host
+	static PhotonPlayer join()
+	{
+		EngineHost.reset();
+		Scenes.registerAll();
+		Directory.Delete(EngineHost.dataPath, true);
+		freshCreators();
+		foreach (string name in new[] { "Blaster", "BlasterBolt", "Jetpack" })
+			LuaVM.getInstance().rmNamespace(name);
+		new GameObject("Profile").AddComponent<LocalPlayerProfile>().loginPlayer("Bob");
+		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/ServerDataPrefab"));
+		run("wait 1");
+		PhotonNetwork.hostAddRoom("Host's game", 0, 1, 8);
+		PhotonNetwork.JoinRoom("Host's game");
+		run("wait 1");
+		PhotonNetwork.LoadLevel(DeathmatchLevel.NAME);
+		run("wait 1");
+		return PhotonNetwork.masterClient;
+	}
+
+	[Fact]
+	public void hostHandsModContentToAJoiningPlayer()
+	{
+		blasterAndJetpack(new string('x', 4096));
+		List<(int view, bool serverData, string method, object[] args)> sent = new List<(int, bool, string, object[])>();
+		PhotonNetwork.hostRpcTo = (to, view, method, args) => sent.Add((view.viewID, view.GetComponent<ServerData>() != null, method, args));
+		host();
+		run("wait 400", "player Bob", "wait 1");
+		// built-ins by name, the mods' Lua (as UTF-16 bytes above 4096 characters), their pictures as PNG
+		Assert.Contains(sent, s => s.method == "addNightNodeWeapon" && (string)s.args[0] == "PulseRifle");
+		Assert.Contains(sent, s => s.method == "addNightNodeProjectile" && (string)s.args[0] == "PulseBeam");
+		Assert.Contains(sent, s => s.method == "addNightNodeUtility" && (string)s.args[0] == "Booster");
+		Assert.Contains(sent, s => s.method == "addWeaponFromByteArray" && (string)s.args[0] == "Blaster" && ((byte[])s.args[1]).Length > 8192);
+		Assert.Contains(sent, s => s.method == "addProjectile" && (string)s.args[0] == "BlasterBolt" && ((string)s.args[1]).Contains("bindConstructor"));
+		Assert.Contains(sent, s => s.method == "addUtility" && (string)s.args[0] == "Jetpack");
+		Assert.Equal(4, sent.Count(s => s.method.StartsWith("receive") && ((byte[])s.args[2]).Take(4).SequenceEqual(new byte[] { 137, 80, 78, 71 })));
+
+		PhotonPlayer master = join();
+		foreach (var s in sent)
+		{
+			PhotonView view = s.serverData ? ServerData.getInstance().photonView : PhotonView.Find(s.view);
+			if (view != null)
+				PhotonNetwork.hostRpcFrom(master, view, s.method, s.args);
+		}
+		run("wait 2");
+		string screenNow = screen();
+		Assert.Contains("Text \"Pulse Rifle\"", screenNow);
+		Assert.Contains("Text \"Blaster\"", screenNow);
+		Assert.Contains("Text \"Jetpack\"", screenNow);
+		LoadedWeapon blaster = (LoadedWeapon)LuaVM.getInstance().getNamespaceObject("Blaster");
+		Assert.Equal(Color.red, blaster.UiPicture.GetPixel(0, 0));
+		Assert.Equal(LoadedWeapon.WeaponTypes.Projectile, blaster.getWeaponType());
+		Assert.Equal(Color.green, ((LoadedUtility)LuaVM.getInstance().getNamespaceObject("Jetpack")).UiPicture.GetPixel(0, 0));
+		Assert.Contains("BlasterBolt", ProjectileCreator.getInstance().getProjectileList());
+	}
+}
