@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-public class DeathmatchTests : GameTest, IDisposable
+public class DeathmatchTests : GameTest
 {
 	// a spawn takes Player.m_spawnDelay, then Player.m_invunerabilityTime protects the player: 5 s
 	const string UNTIL_HITTABLE = "wait 260";
@@ -42,13 +42,6 @@ public class DeathmatchTests : GameTest, IDisposable
 		local.spawnCall(a_left, a_right, a_utility);
 		run(UNTIL_HITTABLE);
 		return local;
-	}
-
-	// the match settings are static: the next test starts from the defaults
-	public void Dispose()
-	{
-		ServerData.ScoreLimit = 0;
-		ServerData.ManualGameStart = false;
 	}
 
 	static Player player(string a_name)

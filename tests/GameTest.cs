@@ -18,9 +18,11 @@ public abstract class GameTest
 	{
 		Directory.SetCurrentDirectory(newDirectory());
 		EngineHost.reset();
-		foreach (PropertyInfo option in typeof(Options).GetProperties(BindingFlags.Public | BindingFlags.Static))
-			if (option.CanWrite)
-				option.SetValue(null, option.PropertyType.IsValueType ? Activator.CreateInstance(option.PropertyType) : null);
+		// the game keeps its settings, match settings and menu state in statics: each test starts as a fresh start does
+		foreach (Type type in new[] { typeof(Options), typeof(ServerData), typeof(TemporaryOptions), typeof(GameMenu), typeof(Gui3d), typeof(TutorialText) })
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+				if (!field.IsLiteral && !field.IsInitOnly)
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 		typeof(Options).GetMethod("setDefaultOptions", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 		Options.setDefaultKeyBindings();
 		Options.CurrentResolution = new Resolution { width = Options.ResolutionWidth, height = Options.ResolutionHeight };

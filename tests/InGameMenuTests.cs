@@ -6,22 +6,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-public class InGameMenuTests : GameTest, IDisposable
+public class InGameMenuTests : GameTest
 {
-	public void Dispose()
-	{
-		closeMenu();
-	}
-
-	/// <summary>
-	/// The menu's state is static in the game: leaves it closed for the next test.
-	/// </summary>
-	internal static void closeMenu()
-	{
-		typeof(GameMenu).GetField("m_showMenu", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Gui3d.Disabled = false;
-	}
-
 	/// <summary>
 	/// "X Y" of the middle of the (a_index-th) thing on screen with that text (a 3D text or an IMGUI control), for `click`.
 	/// </summary>

@@ -47,9 +47,12 @@ public class MenuTests : GameTest
 	static void menu()
 	{
 		Options.parseMasterServerIp(AccountServerProcess.address);
-		// a connection or an attempt that another test made to the default address would keep this one from starting
+		// a connection or an attempt that another test made would keep this one from starting
 		NightNodeServerConnection.disconnect();
 		NightNodeServerConnection.cancelConnect();
+		// the server answers with a Disconnect of its own, which the old connection's reader passes to
+		// NightNodeServerConnection.disconnect(): it must arrive before the new connection is made
+		Thread.Sleep(300);
 		run("scene 1");
 		for (int i = 0; i < 100 && !NightNodeServerConnection.getIsConnected(); i++)
 			Thread.Sleep(50);

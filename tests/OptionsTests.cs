@@ -5,13 +5,8 @@ using UnityEngine;
 using Xunit;
 using static InGameMenuTests;
 
-public class OptionsTests : GameTest, IDisposable
+public class OptionsTests : GameTest
 {
-	public void Dispose()
-	{
-		closeMenu();
-	}
-
 	static object fresh(Type a_options, string a_name)
 	{
 		return a_options.GetProperty(a_name).GetValue(null);
