@@ -75,19 +75,7 @@ public static class DeathmatchLevel
 		GameObject g = new GameObject("ScoreScreen");
 		DMScoreScreen screen = g.AddComponent<DMScoreScreen>();
 		screen.localPosition = new Vector3(-7, 3.5f, 9);
-		TextTable table = Prefabs.child(g, "Table", Vector3.zero).AddComponent<TextTable>();
-		Scenes.set(table, "columnX", new float[] { 0, 6, 8, 10, 12, 14 });
-		Scenes.set(table, "columnAlignments", new[] { TextAlignment.Left, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center });
-		Scenes.set(table, "headerTexts", new TextMesh[0]);
-		Font font = Resources.Load<Font>("Fonts/VERDANA");
-		Scenes.set(table, "headerFont", font);
-		Scenes.set(table, "containingFont", font);
-		Scenes.set(table, "headerFontSize", 40);
-		Scenes.set(table, "containingFontSize", 40);
-		Scenes.set(table, "headerCharacterSize", 0.06f);
-		Scenes.set(table, "containingCharacterSize", 0.05f);
-		Scenes.set(table, "rowHeight", 0.5f);
-		screen.table = table;
+		screen.table = Prefabs.scoreTable(g, new float[] { 0, 6, 8, 10, 12, 14 }, 0.06f, 0.05f, 0.5f);
 		return screen;
 	}
 

@@ -13,8 +13,7 @@ public static class PlayerHands
 	/// </summary>
 	public static void register()
 	{
-		System.Func<IEnumerable<string>> before = EngineHost.extraScreenLines;
-		EngineHost.extraScreenLines = () => (before == null ? Enumerable.Empty<string>() : before()).Concat(lines());
+		Scenes.addScreenLines(lines);
 	}
 
 	static IEnumerable<string> lines()

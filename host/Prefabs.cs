@@ -150,6 +150,29 @@ public static class Prefabs
 	// ---- helpers for building objects (prefabs and scenes)
 
 	/// <summary>
+	/// A score screen's TextTable under a_parent: a left-aligned name column, then centred stat columns at a_columnX.
+	/// </summary>
+	public static TextTable scoreTable(GameObject a_parent, float[] a_columnX, float a_headerSize, float a_size, float a_rowHeight)
+	{
+		TextTable table = child(a_parent, "Table", Vector3.zero).AddComponent<TextTable>();
+		Scenes.set(table, "columnX", a_columnX);
+		TextAlignment[] alignments = new TextAlignment[a_columnX.Length];
+		for (int i = 1; i < alignments.Length; i++)
+			alignments[i] = TextAlignment.Center;
+		Scenes.set(table, "columnAlignments", alignments);
+		Scenes.set(table, "headerTexts", new TextMesh[0]);
+		Font font = Resources.Load<Font>("Fonts/VERDANA");
+		Scenes.set(table, "headerFont", font);
+		Scenes.set(table, "containingFont", font);
+		Scenes.set(table, "headerFontSize", 40);
+		Scenes.set(table, "containingFontSize", 40);
+		Scenes.set(table, "headerCharacterSize", a_headerSize);
+		Scenes.set(table, "containingCharacterSize", a_size);
+		Scenes.set(table, "rowHeight", a_rowHeight);
+		return table;
+	}
+
+	/// <summary>
 	/// A new GameObject under a_parent (or at the root when null) at the local position, unrotated, unscaled.
 	/// </summary>
 	public static GameObject child(GameObject a_parent, string a_name, Vector3 a_localPosition)

@@ -26,8 +26,7 @@ public static class ShapedLevel
 	public static void register()
 	{
 		EngineHost.registerScene(NAME, build);
-		System.Func<IEnumerable<string>> before = EngineHost.extraScreenLines;
-		EngineHost.extraScreenLines = () => (before == null ? Enumerable.Empty<string>() : before()).Concat(playerLines());
+		Scenes.addScreenLines(playerLines);
 	}
 
 	static void build()

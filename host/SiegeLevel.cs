@@ -23,8 +23,7 @@ public static class SiegeLevel
 		EngineHost.registerPrefab("Particles/BuildingExplosion", () => new GameObject("BuildingExplosion", typeof(ParticleSystem)));
 		EngineHost.registerPrefab("Prefabs/BuildingHealthIndicator", () => Prefabs.quad(null, "BuildingHealthIndicator", Vector3.zero, new Vector3(0.5f, 0.5f, 1)).gameObject);
 		EngineHost.registerScene(NAME, build);
-		System.Func<IEnumerable<string>> before = EngineHost.extraScreenLines;
-		EngineHost.extraScreenLines = () => (before == null ? Enumerable.Empty<string>() : before()).Concat(hudLines());
+		Scenes.addScreenLines(hudLines);
 	}
 
 	// what the siege HUD's building marks show (a shader bar each): `Buildings of Cube: 100% 76%`
@@ -154,20 +153,8 @@ public static class SiegeLevel
 		GameObject g = new GameObject(a_name);
 		OWScoreScreen screen = g.AddComponent<OWScoreScreen>();
 		screen.localPosition = a_position;
-		TextTable table = Prefabs.child(g, "Table", Vector3.zero).AddComponent<TextTable>();
-		Prefabs.text(table.gameObject, "Title", new Vector3(0, 0.6f, 0), a_title, 0.05f, TextAnchor.MiddleLeft);
-		Scenes.set(table, "columnX", new float[] { 0, 4, 6, 8, 10, 12, 14, 16 });
-		Scenes.set(table, "columnAlignments", new[] { TextAlignment.Left, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center, TextAlignment.Center });
-		Scenes.set(table, "headerTexts", new TextMesh[0]);
-		Font font = Resources.Load<Font>("Fonts/VERDANA");
-		Scenes.set(table, "headerFont", font);
-		Scenes.set(table, "containingFont", font);
-		Scenes.set(table, "headerFontSize", 40);
-		Scenes.set(table, "containingFontSize", 40);
-		Scenes.set(table, "headerCharacterSize", 0.04f);
-		Scenes.set(table, "containingCharacterSize", 0.04f);
-		Scenes.set(table, "rowHeight", 0.4f);
-		screen.table = table;
+		screen.table = Prefabs.scoreTable(g, new float[] { 0, 4, 6, 8, 10, 12, 14, 16 }, 0.04f, 0.04f, 0.4f);
+		Prefabs.text(screen.table.gameObject, "Title", new Vector3(0, 0.6f, 0), a_title, 0.05f, TextAnchor.MiddleLeft);
 		return screen;
 	}
 

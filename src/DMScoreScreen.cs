@@ -4,6 +4,9 @@ using System;
 /// The score screen of Deathmatch: one row per player with kills, deaths, assists, suicides and score.
 /// </summary>
 public class DMScoreScreen : ScoreScreen {
+    /// <summary>
+    /// The table's columns, in order; their names are the column headers.
+    /// </summary>
     public enum TableColumns {
         Name = 0,
         Kills,

@@ -10,7 +10,13 @@ using UnityEngine;
 /// </summary>
 public class LanguageManager : MonoBehaviour
 {
+    /// <summary>
+    /// Path of the language file under Resources.
+    /// </summary>
     public const string LANGUAGE_FILE = "Languages";
+    /// <summary>
+    /// Separator of the columns in the language file.
+    /// </summary>
     public const char SEPARATOR = ';';
 
     private static LanguageManager m_instance;

@@ -6,9 +6,13 @@ using UnityEngine;
 /// </summary>
 public class LightningFx : MonoBehaviour
 {
+    /// <summary>Shortest length of a lightning whose end is chosen at random.</summary>
     public float m_minLength = 1.0f;
+    /// <summary>Longest length of a lightning whose end is chosen at random.</summary>
     public float m_maxLength = 3.0f;
+    /// <summary>Seconds the lightning is shown.</summary>
     public float m_lifeTime = 0.2f;
+    /// <summary>Width of the line.</summary>
     public float m_width = 0.1f;
 
     private Vector3 m_startPosition;

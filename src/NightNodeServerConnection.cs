@@ -102,7 +102,10 @@ public static class NightNodeServerConnection
     /// </summary>
     public static bool getIsConnectingToServer()
     {
-        return m_isConnecting;
+        lock (m_lock)
+        {
+            return m_isConnecting;
+        }
     }
 
     /// <summary>

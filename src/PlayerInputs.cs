@@ -26,6 +26,9 @@ public class PlayerInputs : Photon.MonoBehaviour
     private bool[] m_buttons = new bool[Enum.GetValues(typeof(Button)).Length];
     private Vector2 m_mousePosition;
 
+    /// <summary>
+    /// On the owner: sends the aim point to the other clients and reads the buttons while the controls are enabled.
+    /// </summary>
     public void Update()
     {
         if (!photonView.isMine)

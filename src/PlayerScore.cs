@@ -119,6 +119,9 @@ public class PlayerScore : IComparable<PlayerScore>
         return other != null && other.m_player == m_player;
     }
 
+    /// <summary>
+    /// Hash of the score's player, matching Equals.
+    /// </summary>
     public override int GetHashCode()
     {
         return m_player == null ? 0 : m_player.GetHashCode();

@@ -1,6 +1,5 @@
 using Steamworks;
 using UnityEngine;
-using Achievement = SteamAchievement.Achievement;
 
 /// <summary>
 /// Connects the game to Steam when Steam is running: the user's id and name, stats and achievements.
@@ -18,6 +17,9 @@ public class SteamManager : Photon.MonoBehaviour
     /// </summary>
     public static ulong UserId { get; private set; }
 
+    /// <summary>
+    /// The persistent manager (null before its Awake).
+    /// </summary>
     public static SteamManager Instance { get; private set; }
 
     /// <summary>
@@ -27,6 +29,9 @@ public class SteamManager : Photon.MonoBehaviour
 
     private Callback<UserStatsReceived_t> m_statsReceived;
 
+    /// <summary>
+    /// Keeps a single manager across levels and connects to Steam if it runs.
+    /// </summary>
     public void Awake()
     {
         if (Instance != null && Instance != this)
@@ -59,12 +64,18 @@ public class SteamManager : Photon.MonoBehaviour
             profile.attemptToLoginThroughSteam();
     }
 
+    /// <summary>
+    /// Delivers Steam's callbacks.
+    /// </summary>
     public void Update()
     {
         if (IsInitialized)
             SteamAPI.RunCallbacks();
     }
 
+    /// <summary>
+    /// Disconnects from Steam.
+    /// </summary>
     public void OnApplicationQuit()
     {
         if (IsInitialized)
@@ -79,59 +90,24 @@ public class SteamManager : Photon.MonoBehaviour
             profile.steamStatsUpdated();
     }
 
+    /// <summary>Unlocks the Euthanasia achievement of the local user.</summary>
     [RPC] public void awardEuthanasia() { if (IsInitialized) Stats.awardEuthanasia(); }
+    /// <summary>Unlocks the Killer achievement of the local user.</summary>
     [RPC] public void awardKiller() { if (IsInitialized) Stats.awardKiller(); }
+    /// <summary>Unlocks the Support achievement of the local user.</summary>
     [RPC] public void awardSupport() { if (IsInitialized) Stats.awardSupport(); }
+    /// <summary>Unlocks the Vendetta achievement of the local user.</summary>
     [RPC] public void awardVendetta() { if (IsInitialized) Stats.awardVendetta(); }
+    /// <summary>Unlocks the Volt Bringer achievement of the local user.</summary>
     [RPC] public void awardVoltBringer() { if (IsInitialized) Stats.awardVoltBringer(); }
+    /// <summary>Unlocks the Quantum Pusher achievement of the local user.</summary>
     [RPC] public void awardQuantumPusher() { if (IsInitialized) Stats.awardQuantumPusher(); }
+    /// <summary>Counts one more of the local user's shield blocks.</summary>
     [RPC] public void incrementShieldBlocks() { if (IsInitialized) Stats.incrementShieldBlocks(); }
+    /// <summary>Counts one more of the local user's destroyed projectiles.</summary>
     [RPC] public void incrementDestroyedProjectiles() { if (IsInitialized) Stats.incrementDestroyedProjectiles(); }
+    /// <summary>Counts one more of the local user's mine kills.</summary>
     [RPC] public void incrementMineKills() { if (IsInitialized) Stats.incrementMineKills(); }
+    /// <summary>Counts one more of the local user's destroyed buildings.</summary>
     [RPC] public void incrementDestroyedBuildings() { if (IsInitialized) Stats.incrementDestroyedBuildings(); }
-
-    /// <summary>
-    /// The local user's achievements and the stats behind the counting ones: each count is the Steam stat named
-    /// like its achievement without "ACH_" (Steam unlocks those achievements from the stats).
-    /// </summary>
-    public class SteamStats
-    {
-        public const string LAST_MECH_STAT = "LAST_MECH_USED";
-
-        public void awardEuthanasia() { unlock(Achievement.ACH_EUTHANASIA); }
-        public void awardKiller() { unlock(Achievement.ACH_KILLER); }
-        public void awardSupport() { unlock(Achievement.ACH_SUPPORT); }
-        public void awardVendetta() { unlock(Achievement.ACH_VENDETTA); }
-        public void awardVoltBringer() { unlock(Achievement.ACH_VOLT_BRINGER); }
-        public void awardQuantumPusher() { unlock(Achievement.ACH_QUANTUM_PUSHER); }
-        public void incrementShieldBlocks() { increment(Achievement.ACH_SHIELD_BLOCKS); }
-        public void incrementDestroyedProjectiles() { increment(Achievement.ACH_DESTROYED_PROJECTILES); }
-        public void incrementMineKills() { increment(Achievement.ACH_KILLS_WEAPON_MINES); }
-        public void incrementDestroyedBuildings() { increment(Achievement.ACH_DESTROYED_BUILDINGS); }
-
-        /// <summary>
-        /// The index (0 to 3) of the mech the user played last.
-        /// </summary>
-        public int getLastMechUsed()
-        {
-            int mech;
-            SteamUserStats.GetStat(LAST_MECH_STAT, out mech);
-            return Mathf.Clamp(mech, 0, 3);
-        }
-
-        private void unlock(Achievement a_achievement)
-        {
-            SteamUserStats.SetAchievement(a_achievement.ToString());
-            SteamUserStats.StoreStats();
-        }
-
-        private void increment(Achievement a_achievement)
-        {
-            string stat = a_achievement.ToString().Substring("ACH_".Length);
-            int count;
-            SteamUserStats.GetStat(stat, out count);
-            SteamUserStats.SetStat(stat, count + 1);
-            SteamUserStats.StoreStats();
-        }
-    }
 }

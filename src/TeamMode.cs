@@ -7,9 +7,21 @@ using UnityEngine;
 /// players without a team into the smaller team, and spawns players at their team's spawn points.
 /// </summary>
 public abstract class TeamMode : GameMode {
+    /// <summary>
+    /// Shown when team Cube wins.
+    /// </summary>
     public GameObject m_cubeWins;
+    /// <summary>
+    /// Shown when team Prism wins.
+    /// </summary>
     public GameObject m_prismWins;
+    /// <summary>
+    /// Score screen of team Cube.
+    /// </summary>
     public ScoreScreen m_cubeScoreScreen;
+    /// <summary>
+    /// Score screen of team Prism.
+    /// </summary>
     public ScoreScreen m_prismScoreScreen;
     /// <summary>
     /// The loadout screen's button that lets a dead player watch the others (SiegeSpectating) until Escape.
@@ -24,6 +36,9 @@ public abstract class TeamMode : GameMode {
     private TeamChat m_teamChat;
     private bool m_settingTeam;
 
+    /// <summary>
+    /// Adds the all and team chats and connects the spectate button and the score screens.
+    /// </summary>
     public override void Awake() {
         base.Awake();
         m_allChat = gameObject.GetOrAddComponent<AllChat>();
@@ -129,6 +144,9 @@ public abstract class TeamMode : GameMode {
             setTeamForPlayer(view.GetComponent<Player>(), (Team)a_team);
     }
 
+    /// <summary>
+    /// Removes a leaving player from the teams and the score screens.
+    /// </summary>
     public override void rmPlayer(Player a_player, PhotonPlayer a_pp) {
         removeFromTeams(a_player);
         if (m_cubeScoreScreen != null)
@@ -214,11 +232,17 @@ public abstract class TeamMode : GameMode {
         }
     }
 
+    /// <summary>
+    /// The loadout shows for a dead local player with a team who is not spectating, once its delay is over.
+    /// </summary>
     protected override bool shouldShowLoadout() {
         return m_showLoadoutTime < Time.time && m_localPlayer.getIsDeadOrInactive() && !GameMenu.Show
             && m_localPlayer.getTeam() != Team.Unteamed && !IsSpectating;
     }
 
+    /// <summary>
+    /// Whether the local player is typing in the all or team chat.
+    /// </summary>
     protected override bool isChatting() {
         return m_allChat.isChatting() || m_teamChat.isChatting();
     }

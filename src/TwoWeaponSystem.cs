@@ -26,11 +26,17 @@ public class TwoWeaponSystem : Photon.MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The weapon in the left hand (null if none).
+    /// </summary>
     public Weapon getLeft()
     {
         return m_left;
     }
 
+    /// <summary>
+    /// The weapon in the right hand (null if none).
+    /// </summary>
     public Weapon getRight()
     {
         return m_right;
@@ -127,6 +133,9 @@ public class TwoWeaponSystem : Photon.MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Keeps firing automatic weapons while their button is held.
+    /// </summary>
     public void Update()
     {
         if (m_leftHeld && m_left != null && m_left.IsAutomatic)

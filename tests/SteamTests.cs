@@ -42,7 +42,7 @@ public class SteamTests : GameTest, IDisposable
 	public void winningADeathmatchAwardsKillerAndTheProfileTakesTheLastMechFromTheStats()
 	{
 		SteamAPI.Init();
-		SteamUserStats.SetStat(SteamManager.SteamStats.LAST_MECH_STAT, 2);
+		SteamUserStats.SetStat(SteamStats.LAST_MECH_STAT, 2);
 		(Player local, Player bob) = match();
 		Assert.True(SteamManager.IsInitialized);
 		LocalPlayerProfile profile = LocalPlayerProfile.getInstance();

@@ -22,9 +22,9 @@ namespace ExitGames.Client.Photon
         }
     }
 
-    public enum DebugLevel { OFF, ERROR, WARNING, INFO, ALL }
-    public enum ConnectionProtocol { Udp, Tcp }
-    public enum StatusCode { Connect = 1024, Disconnect = 1025, Exception = 1026, ExceptionOnConnect = 1023, TimeoutDisconnect = 1040, DisconnectByServer = 1041 }
+    public enum DebugLevel { }
+    public enum ConnectionProtocol { Udp }
+    public enum StatusCode { }
     public class OperationResponse { }
     public class EventData { }
 
@@ -38,7 +38,7 @@ namespace ExitGames.Client.Photon
 
     public class PhotonPeer
     {
-        public PhotonPeer(IPhotonPeerListener a_listener, ConnectionProtocol a_protocol) { }
+        internal PhotonPeer(IPhotonPeerListener a_listener, ConnectionProtocol a_protocol) { }
 
         // No Photon server exists here: a direct connection attempt never starts.
         public virtual bool Connect(string a_serverAddress, string a_applicationName) { return false; }
@@ -51,7 +51,7 @@ public class LoadbalancingPeer : PhotonPeer
     public LoadbalancingPeer(IPhotonPeerListener a_listener, ConnectionProtocol a_protocol) : base(a_listener, a_protocol) { }
 }
 
-public enum ServerConnection { MasterServer, GameServer, NameServer }
+public enum ServerConnection { MasterServer, GameServer }
 
 public class NetworkingPeer : LoadbalancingPeer
 {
@@ -67,4 +67,4 @@ public class ServerSettings
     public void setRegion(CloudServerRegion a_region) { Region = a_region; }
 }
 
-public enum DisconnectCause { ExceptionOnConnect = 1023, SecurityExceptionOnConnect = 1022, TimeoutDisconnect = 1040, InternalReceiveException = 1039, DisconnectByServer = 1041, DisconnectByServerLogic = 1043, DisconnectByServerUserLimit = 1042, Exception = 1026, InvalidRegion = 32756, MaxCcuReached = 32757 }
+public enum DisconnectCause { }

@@ -8,7 +8,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public static class PhotonNetwork
 {
-    public const int MAX_VIEW_IDS = 1000;
+    internal const int MAX_VIEW_IDS = 1000;
 
     public static ServerSettings PhotonServerSettings;
     public static NetworkingPeer networkingPeer;
@@ -31,14 +31,11 @@ public static class PhotonNetwork
     public static string playerName { get { return m_player.name; } set { m_player.name = value; } }
     public static PhotonPlayer masterClient { get { return m_offline && m_room == null ? m_player : m_room == null ? null : m_room.m_master; } }
     public static bool isMasterClient { get { return m_offline || (m_room != null && m_room.m_master == m_player); } }
-    public static PhotonPlayer[] playerList { get { return m_players.ToArray(); } }
-    public static PhotonPlayer[] otherPlayers { get { return m_players.Where(p => p != m_player).ToArray(); } }
     public static Room room { get { return m_room; } }
     public static bool inRoom { get { return m_room != null; } }
     public static bool insideLobby { get { return m_lobby; } }
-    public static bool connected { get { return m_offline || m_connected; } }
+    internal static bool connected { get { return m_offline || m_connected; } }
     public static bool connectedAndReady { get { return m_offline || (m_connected && !m_busy); } }
-    public static double time { get { return Time.time; } }
     public static int GetPing() { return 0; }
     public static float GetPingInSeconds() { return GetPing() / 1000f; }
 
@@ -207,7 +204,7 @@ public static class PhotonNetwork
     {
         var r = new Room { name = a_name, maxPlayers = a_maxPlayers, m_lobbyProperties = new[] { "gameMode" } };
         r.customProperties["gameMode"] = a_gameMode;
-        for (int i = 1; i <= a_players; i++) r.m_players.Add(new PhotonPlayer(false, i, "Player" + i));
+        for (int i = 1; i <= a_players; i++) r.m_players.Add(new PhotonPlayer(i, "Player" + i));
         r.m_master = r.m_players.FirstOrDefault();
         m_rooms.Add(r);
         if (m_lobby) queue(() => send("OnReceivedRoomListUpdate"));
@@ -216,7 +213,7 @@ public static class PhotonNetwork
 
     public static PhotonPlayer hostAddPlayer(string a_name)
     {
-        var pp = new PhotonPlayer(false, m_nextActor++, a_name);
+        var pp = new PhotonPlayer(m_nextActor++, a_name);
         m_players.Add(pp);
         queue(() => send("OnPhotonPlayerConnected", pp));
         return pp;
@@ -236,7 +233,7 @@ public static class PhotonNetwork
         a_view.execute(a_sender, a_methodName, a_parameters);
     }
 
-    public static void hostReset()
+    internal static void hostReset()
     {
         hostRpcTo = null;
         PhotonServerSettings = new ServerSettings();
@@ -244,7 +241,7 @@ public static class PhotonNetwork
         automaticallySyncScene = false;
         sendRate = 20;
         sendRateOnSerialize = 10;
-        m_player = new PhotonPlayer(true, -1, "");
+        m_player = new PhotonPlayer(-1, "");
         m_players = new List<PhotonPlayer> { m_player };
         m_room = null;
         m_rooms = new List<Room>();
@@ -365,7 +362,7 @@ public static class PhotonNetwork
         var go = (GameObject)UnityEngine.Object.Instantiate(prefab, a_position, a_rotation);
         foreach (PhotonView v in views) { v.viewID = 0; v.instantiationData = null; }
         m_instantiated.Add(go);
-        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(a_owner, time, go.GetComponent<PhotonView>()), SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(a_owner), SendMessageOptions.DontRequireReceiver);
         return go;
     }
 }

@@ -14,8 +14,8 @@ namespace Photon
     }
 }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
-public enum ViewSynchronization { Off, ReliableDeltaCompressed, Unreliable, UnreliableOnChange }
+public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
+public enum ViewSynchronization { UnreliableOnChange = 3 }
 
 public class PhotonView : Photon.MonoBehaviour
 {
@@ -26,7 +26,7 @@ public class PhotonView : Photon.MonoBehaviour
     public ViewSynchronization synchronization;
 
     // Owner as PUN 1.x derives it from the view id; a scene view (owner 0) belongs to the master client.
-    public int ownerId { get { return viewID / PhotonNetwork.MAX_VIEW_IDS; } }
+    internal int ownerId { get { return viewID / PhotonNetwork.MAX_VIEW_IDS; } }
     public PhotonPlayer owner { get { return ownerId == 0 ? PhotonNetwork.masterClient : PhotonPlayer.Find(ownerId); } }
     public bool isMine { get { return ownerId == PhotonNetwork.player.ID || (ownerId == 0 && PhotonNetwork.isMasterClient); } }
 
@@ -56,7 +56,7 @@ public class PhotonView : Photon.MonoBehaviour
     internal void execute(PhotonPlayer a_sender, string a_methodName, object[] a_args)
     {
         a_args = a_args ?? new object[0];
-        var info = new PhotonMessageInfo(a_sender, PhotonNetwork.time, this);
+        var info = new PhotonMessageInfo(a_sender);
         bool found = false;
         foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>())
         {
@@ -95,26 +95,20 @@ public class PhotonView : Photon.MonoBehaviour
 
 public class PhotonPlayer
 {
-    public readonly bool isLocal;
-    public int ID { get; internal set; }
+    internal int ID { get; set; }
     public string name;
     public ulong SteamId { get; set; }
-    public Hashtable customProperties = new Hashtable();
 
-    public PhotonPlayer(bool a_isLocal, int a_actorID, string a_name) { isLocal = a_isLocal; ID = a_actorID; name = a_name; }
+    internal PhotonPlayer(int a_actorID, string a_name) { ID = a_actorID; name = a_name; }
 
-    public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
-    public void SetCustomProperties(Hashtable a_props) { customProperties.merge(a_props); }
-    public static PhotonPlayer Find(int a_id) { return PhotonNetwork.m_players.Find(p => p.ID == a_id); }
+    internal static PhotonPlayer Find(int a_id) { return PhotonNetwork.m_players.Find(p => p.ID == a_id); }
     public override string ToString() { return string.Format("#{0:00} '{1}'", ID, name); }
 }
 
 public class PhotonMessageInfo
 {
     public PhotonPlayer sender;
-    public double timestamp;
-    public PhotonView photonView;
-    public PhotonMessageInfo(PhotonPlayer a_sender, double a_timestamp, PhotonView a_view) { sender = a_sender; timestamp = a_timestamp; photonView = a_view; }
+    internal PhotonMessageInfo(PhotonPlayer a_sender) { sender = a_sender; }
 }
 
 public class PhotonStream
@@ -123,8 +117,6 @@ public class PhotonStream
     int m_index;
     public bool isWriting { get; private set; }
     public bool isReading { get { return !isWriting; } }
-
-    public PhotonStream(bool a_write, object[] a_data) { isWriting = a_write; m_data = new List<object>(a_data ?? new object[0]); }
 
     public void Serialize<T>(ref T a_value)
     {
@@ -138,7 +130,7 @@ public class TypedLobby { }
 public class RoomOptions
 {
     public bool isVisible = true;
-    public bool isOpen = true;
+    internal bool isOpen = true;
     public int maxPlayers;
     public Hashtable customRoomProperties;
     public string[] customRoomPropertiesForLobby;

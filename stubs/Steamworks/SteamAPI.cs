@@ -11,8 +11,6 @@ namespace Steamworks
         internal static readonly Queue<object> pending = new Queue<object>();
         internal static readonly List<Action<object>> listeners = new List<Action<object>>();
 
-        public static bool RestartAppIfNecessary(AppId_t app) { return false; }
-
         public static bool Init()
         {
             string name = Environment.GetEnvironmentVariable("STEAM_USER");
@@ -60,7 +58,7 @@ namespace Steamworks
 
     public static class SteamUtils
     {
-        public static AppId_t GetAppID()
+        internal static AppId_t GetAppID()
         {
             uint id;
             uint.TryParse(Environment.GetEnvironmentVariable("SteamAppId"), out id);
@@ -71,7 +69,6 @@ namespace Steamworks
     public static class SteamUserStats
     {
         static readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
-        static readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
         static readonly HashSet<string> m_achieved = new HashSet<string>();
 
         static ulong gameId { get { return SteamUtils.GetAppID().m_AppId; } }
@@ -98,27 +95,12 @@ namespace Steamworks
             return SteamAPI.running;
         }
 
-        public static bool GetStat(string name, out float data)
-        {
-            m_floats.TryGetValue(name, out data);
-            return SteamAPI.running;
-        }
-
         public static bool SetStat(string name, int data)
         {
             if (!SteamAPI.running)
                 return false;
             m_ints[name] = data;
             Console.WriteLine("[Steam] stat " + name + " = " + data);
-            return true;
-        }
-
-        public static bool SetStat(string name, float data)
-        {
-            if (!SteamAPI.running)
-                return false;
-            m_floats[name] = data;
-            Console.WriteLine("[Steam] stat " + name + " = " + data.ToString(System.Globalization.CultureInfo.InvariantCulture));
             return true;
         }
 
@@ -138,14 +120,14 @@ namespace Steamworks
         }
     }
 
-    public sealed class Callback<T> : IDisposable where T : struct
+    public sealed class Callback<T> where T : struct
     {
         public delegate void DispatchDelegate(T param);
 
         DispatchDelegate m_func;
         readonly Action<object> m_listener;
 
-        public Callback(DispatchDelegate func, bool gameServer = false)
+        internal Callback(DispatchDelegate func)
         {
             m_listener = data => { if (data is T t && m_func != null) m_func(t); };
             Register(func);
@@ -153,15 +135,11 @@ namespace Steamworks
 
         public static Callback<T> Create(DispatchDelegate func) { return new Callback<T>(func); }
 
-        public void Register(DispatchDelegate func)
+        internal void Register(DispatchDelegate func)
         {
             m_func = func;
             if (!SteamAPI.listeners.Contains(m_listener))
                 SteamAPI.listeners.Add(m_listener);
         }
-
-        public void Unregister() { SteamAPI.listeners.Remove(m_listener); }
-
-        public void Dispose() { Unregister(); }
     }
 }

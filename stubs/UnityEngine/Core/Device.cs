@@ -32,14 +32,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => s_now.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_now.Contains(key) && !s_prev.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !s_now.Contains(key) && s_prev.Contains(key);
-        static KeyCode code(string name) => name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0')
-            : (KeyCode)Enum.Parse(typeof(KeyCode), name.Replace(" ", "") + (name is "up" or "down" or "left" or "right" ? "Arrow" : ""), true);
-        public static bool GetKey(string name) => GetKey(code(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(code(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(code(name));
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+        internal static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         static float axis(KeyCode plus, KeyCode plus2, KeyCode minus, KeyCode minus2) =>
             (GetKey(plus) || GetKey(plus2) ? 1f : 0f) - (GetKey(minus) || GetKey(minus2) ? 1f : 0f);
@@ -58,7 +53,7 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen;
+        internal static bool fullScreen;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { 800, 600, 1024, 768, 1280, 720, 1280, 800, 1366, 768, 1600, 900, 1920, 1080 }
             .Chunk(2).Select(p => new Resolution { width = p[0], height = p[1], refreshRate = 60 }).ToArray();
@@ -70,7 +65,7 @@ namespace UnityEngine
         }
     }
 
-    public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+    public enum AnisotropicFiltering { Disable, Enable }
 
     public static class QualitySettings
     {

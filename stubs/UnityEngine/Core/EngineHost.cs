@@ -19,20 +19,18 @@ namespace UnityEngine
         internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         internal static List<MonoBehaviour> s_pending = new List<MonoBehaviour>();
         internal static List<(Object obj, float time)> s_destroyQueue = new List<(Object, float)>();
-        internal static List<(MonoBehaviour b, string name, float time)> s_invokes = new List<(MonoBehaviour, string, float)>();
         internal static int s_defer, s_level = -1, s_pendingLevel = -1;
         internal static bool s_buildingAsset, s_inFrame, s_loading;
         static string s_resources, s_dataPath;
 
         public static bool quitRequested;
         public static Func<IEnumerable<string>> extraScreenLines;
-        public static string resourcesDirectory { get => s_resources ??= findResources(); set => s_resources = value; }
+        internal static string resourcesDirectory { get => s_resources ??= findResources(); set => s_resources = value; }
         public static string dataPath { get => s_dataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "Data"); set => s_dataPath = value; }
 
         public static void registerScene(string name, Action build) => s_scenes.Add((name, build));
         public static string[] sceneNames => s_scenes.Select(s => s.name).ToArray();
         public static void registerPrefab(string path, Func<GameObject> build) { s_prefabs[path] = build; s_assets.Remove(path); }
-        public static void registerAsset(string path, Object asset) => s_assets[path] = asset;
 
         public static void press(KeyCode key) => Input.s_pressQueue.Add(key);
         public static void hold(KeyCode key) => Input.s_held.Add(key);
@@ -59,13 +57,6 @@ namespace UnityEngine
             call("FixedUpdate");
             guard(() => Physics.simulate(Time.fixedDeltaTime));
             call("Update");
-            for (int i = 0; i < s_invokes.Count;)
-            {
-                var x = s_invokes[i];
-                if (x.time > Time.time + 1e-4f) { i++; continue; }
-                s_invokes.RemoveAt(i);
-                if (x.b) message(x.b, x.name);
-            }
             call("LateUpdate");
             guard(() => GUI.runFrame(() =>
             {
@@ -87,7 +78,7 @@ namespace UnityEngine
         public static void reset()
         {
             foreach (GameObject g in s_objects.ToArray()) if ((object)g.transform.m_parent == null) destroyNow(g);
-            s_objects.Clear(); s_behaviours.Clear(); s_pending.Clear(); s_destroyQueue.Clear(); s_invokes.Clear();
+            s_objects.Clear(); s_behaviours.Clear(); s_pending.Clear(); s_destroyQueue.Clear();
             s_scenes.Clear(); s_prefabs.Clear(); s_assets.Clear();
             s_defer = 0; s_level = s_pendingLevel = -1;
             s_buildingAsset = s_inFrame = s_loading = quitRequested = false;

@@ -32,14 +32,12 @@ namespace UnityEngine
             m_active = value;
             foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>(true)) b.refresh();
         }
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = addRaw(type);
             c.refresh();
             return c;
@@ -53,10 +51,10 @@ namespace UnityEngine
             return c;
         }
 
-        public Component GetComponent(Type type) => m_components.FirstOrDefault(c => type.IsInstanceOfType(c));
+        internal Component GetComponent(Type type) => m_components.FirstOrDefault(c => type.IsInstanceOfType(c));
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
-        public Component GetComponent(string type) => m_components.FirstOrDefault(c => c.GetType().Name == type);
-        public Component[] GetComponents(Type type) => m_components.Where(c => type.IsInstanceOfType(c)).ToArray();
+        internal Component GetComponent(string type) => m_components.FirstOrDefault(c => c.GetType().Name == type);
+        internal Component[] GetComponents(Type type) => m_components.Where(c => type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponents<T>() where T : Component => m_components.OfType<T>().ToArray();
         internal IEnumerable<GameObject> tree(bool includeInactive)
         {
@@ -65,12 +63,12 @@ namespace UnityEngine
             foreach (Transform t in transform.m_children.ToArray())
                 foreach (GameObject g in t.gameObject.tree(includeInactive)) yield return g;
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
+        internal Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
             tree(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component =>
             tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type).FirstOrDefault();
-        public T GetComponentInChildren<T>() where T : Component => GetComponentsInChildren<T>().FirstOrDefault();
+        internal Component GetComponentInChildren(Type type) => GetComponentsInChildren(type).FirstOrDefault();
+        internal T GetComponentInChildren<T>() where T : Component => GetComponentsInChildren<T>().FirstOrDefault();
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             EngineHost.sendTo(new[] { this }, methodName, value, options);
@@ -78,32 +76,18 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             EngineHost.sendTo(tree(false), methodName, parameter, options);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        internal void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             var chain = new List<GameObject>();
             for (Transform t = transform; t != null; t = t.parent) chain.Add(t.gameObject);
             EngineHost.sendTo(chain, methodName, value, options);
         }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
 
         public static GameObject Find(string name) => EngineHost.findAll(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.findAll(typeof(GameObject)).Cast<GameObject>().Where(g => g.tag == tag).ToArray();
+        internal static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.findAll(typeof(GameObject)).Cast<GameObject>().Where(g => g.tag == tag).ToArray();
 
-        public Rigidbody rigidbody => GetComponent<Rigidbody>();
-        public Collider collider => GetComponent<Collider>();
         public Renderer renderer => GetComponent<Renderer>();
-        public Camera camera => GetComponent<Camera>();
         public AudioSource audio => GetComponent<AudioSource>();
-        public Light light => GetComponent<Light>();
-        public Animation animation => GetComponent<Animation>();
-        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-        public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
-        public GUIText guiText => GetComponent<GUIText>();
-        public GUITexture guiTexture => GetComponent<GUITexture>();
-        public ConstantForce constantForce => GetComponent<ConstantForce>();
-        public HingeJoint hingeJoint => GetComponent<HingeJoint>();
     }
 
     public class Component : Object
@@ -166,7 +150,5 @@ namespace UnityEngine
             bool on = live && m_enabled && !m_destroyed && !m_dying && m_gameObject.activeInHierarchy;
             if (on != m_onEnabled) { m_onEnabled = on; EngineHost.message(this, on ? "OnEnable" : "OnDisable"); }
         }
-
-        public void Invoke(string methodName, float time) => EngineHost.s_invokes.Add((this, methodName, Time.time + time));
     }
 }

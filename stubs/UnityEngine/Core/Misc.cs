@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         static string text(object message) => message == null ? "Null" : message.ToString();
         public static void Log(object message, Object context = null) => Console.WriteLine(text(message));
-        public static void LogWarning(object message, Object context = null) => Console.WriteLine("Warning: " + text(message));
+        internal static void LogWarning(object message, Object context = null) => Console.WriteLine("Warning: " + text(message));
         public static void LogError(object message, Object context = null) => Console.WriteLine("Error: " + text(message));
         public static void LogException(Exception exception, Object context = null) => Console.WriteLine("Exception: " + exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
@@ -47,8 +47,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
-        public TextAsset(string text) { this.text = text; }
+        internal TextAsset(string text) { this.text = text; }
         public override string ToString() => text;
     }
 
@@ -56,11 +55,7 @@ namespace UnityEngine
     {
         static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
             "Player", "Projectile", "Environment", "Shield", "Building", "IgnoringProjectile" };
-        public int value;
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
         public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
@@ -74,7 +69,7 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
-    public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, InvalidPassword = 23 }
+    public enum NetworkConnectionError { NoError = 0, InvalidPassword = 23 }
     public struct NetworkPlayer { public string ipAddress => "127.0.0.1"; }
     public class HostData { }
 

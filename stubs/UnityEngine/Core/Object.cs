@@ -28,7 +28,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => EngineHost.instantiate(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.instantiate(original, position, rotation);
         public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) { if (obj) EngineHost.s_destroyQueue.Add((obj, Time.time + t)); }
+        internal static void Destroy(Object obj, float t) { if (obj) EngineHost.s_destroyQueue.Add((obj, Time.time + t)); }
         public static void DestroyImmediate(Object obj) => EngineHost.destroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
@@ -38,13 +38,13 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type) => EngineHost.findAll(type).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.findAll(typeof(T)).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => EngineHost.findAll(type).FirstOrDefault();
+        internal static Object FindObjectOfType(Type type) => EngineHost.findAll(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
     }
 
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+    public enum HideFlags { }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum Space { World, Self }
+    public enum Space { Self = 1 }
 
     [AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
@@ -53,9 +53,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        internal Type m_Type0;
         public RequireComponent(Type t0) { m_Type0 = t0; }
-        public RequireComponent(Type t0, Type t1) : this(t0) { m_Type1 = t1; }
-        public RequireComponent(Type t0, Type t1, Type t2) : this(t0, t1) { m_Type2 = t2; }
     }
 }

@@ -3,22 +3,22 @@ using System;
 
 namespace UnityEngine
 {
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
+    public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, KeyDown = 4, KeyUp = 5, Repaint = 7, Used = 12 }
 
-    [Flags] public enum EventModifiers { None = 0, Shift = 1, Control = 2, Alt = 4, Command = 8 }
+    [Flags] internal enum EventModifiers { Shift = 1, Control = 2, Alt = 4, Command = 8 }
 
     public class Event
     {
         public static Event current;
         public EventType type;
         public KeyCode keyCode;
-        public char character;
+        internal char character;
         public Vector2 mousePosition;
         public int button;
-        public EventModifiers modifiers;
+        internal EventModifiers modifiers;
 
         public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-        public bool isMouse => type <= EventType.MouseDrag;
+        internal bool isMouse => type <= EventType.MouseDrag;
         public void Use() { type = EventType.Used; }
 
         // "&" alt, "^" control, "%" command, "#" shift, then a key name ("return", "a", "1", "up", "f1", ...)

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class GUI
     {
         public static bool enabled = true;
-        public static GUISkin skin = new GUISkin();
         static int m_nextId;
         static string m_nextName, m_pendingFocus;
         static readonly Dictionary<string, int> m_names = new Dictionary<string, int>();
@@ -119,11 +118,6 @@ namespace UnityEngine
             if (m_names.TryGetValue(a_name, out int id)) GUIUtility.keyboardControl = id;
             else m_pendingFocus = a_name;
         }
-        public static string GetNameOfFocusedControl()
-        {
-            foreach (var p in m_names) if (p.Value == GUIUtility.keyboardControl && p.Value != 0) return p.Key;
-            return "";
-        }
 
         public static void Label(Rect r, string a_text) => Label(r, a_text, null);
         public static void Label(Rect r, string a_text, GUIStyle a_style) { if (!string.IsNullOrEmpty(a_text)) record("Label", a_text, r); }
@@ -133,8 +127,6 @@ namespace UnityEngine
         public static void DrawTextureWithTexCoords(Rect r, Texture a_image, Rect a_texCoords) => DrawTexture(r, a_image);
 
         public static bool Button(Rect r, string a_text) => Button(r, new GUIContent(a_text), null);
-        public static bool Button(Rect r, string a_text, GUIStyle a_style) => Button(r, new GUIContent(a_text), a_style);
-        public static bool Button(Rect r, GUIContent a_content) => Button(r, a_content, null);
         public static bool Button(Rect r, GUIContent a_content, GUIStyle a_style)
         {
             int id = nextId();
@@ -147,20 +139,6 @@ namespace UnityEngine
             int id = nextId();
             record(a_value ? "Toggle [x]" : "Toggle [ ]", a_text, r, id);
             return press(id, r) ? !a_value : a_value;
-        }
-
-        public static int SelectionGrid(Rect r, int a_selected, GUIContent[] a_contents, int a_xCount, GUIStyle a_style = null)
-        {
-            int rows = Math.Max(1, (a_contents.Length + a_xCount - 1) / a_xCount);
-            float w = r.width / a_xCount, h = r.height / rows;
-            for (int i = 0; i < a_contents.Length; i++)
-            {
-                Rect cell = new Rect(r.x + i % a_xCount * w, r.y + i / a_xCount * h, w, h);
-                int id = nextId();
-                record(i == a_selected ? "Toggle [x]" : "Toggle [ ]", a_contents[i].text, cell, id);
-                if (press(id, cell)) a_selected = i;
-            }
-            return a_selected;
         }
 
         public static float HorizontalSlider(Rect r, float a_value, float a_left, float a_right)
@@ -182,7 +160,7 @@ namespace UnityEngine
             return a_value;
         }
 
-        public static string TextField(Rect r, string a_text) => field("TextField", r, a_text, -1, '\0');
+        internal static string TextField(Rect r, string a_text) => field("TextField", r, a_text, -1, '\0');
         public static string TextField(Rect r, string a_text, int a_maxLength) => field("TextField", r, a_text, a_maxLength, '\0');
         public static string TextArea(Rect r, string a_text, int a_maxLength) => field("TextArea", r, a_text, a_maxLength, '\0');
         public static string PasswordField(Rect r, string a_password, char a_maskChar) => field("PasswordField", r, a_password, -1, a_maskChar);
@@ -215,7 +193,8 @@ namespace UnityEngine
 
     public class GUIUtility
     {
-        public static int keyboardControl, hotControl;
+        public static int keyboardControl;
+        internal static int hotControl;
         internal static int m_editorId;
         internal static TextEditor m_editor;
 

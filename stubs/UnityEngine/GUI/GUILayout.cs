@@ -13,9 +13,6 @@ namespace UnityEngine
 
     public class GUILayout
     {
-        public static GUILayoutOption Width(float a_width) => new GUILayoutOption { m_kind = 0, m_value = a_width };
-        public static GUILayoutOption Height(float a_height) => new GUILayoutOption { m_kind = 1, m_value = a_height };
-
         public static void BeginHorizontal(params GUILayoutOption[] a_options) => GUILayoutUtility.begin(true);
         public static void EndHorizontal() => GUILayoutUtility.end();
         public static void BeginVertical(params GUILayoutOption[] a_options) => GUILayoutUtility.begin(false);

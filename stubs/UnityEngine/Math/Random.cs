@@ -7,9 +7,7 @@ namespace UnityEngine
     {
         internal const int DefaultSeed = 12345;
         static System.Random m_rng = new System.Random(DefaultSeed);
-        static int m_seed = DefaultSeed;
-        internal static void reseed(int a_seed) { m_seed = a_seed; m_rng = new System.Random(a_seed); }
-        public static int seed { get => m_seed; set => reseed(value); }
+        internal static void reseed(int a_seed) { m_rng = new System.Random(a_seed); }
         public static float value => (float)m_rng.NextDouble();
         public static int Range(int min, int max) => max > min ? m_rng.Next(min, max) : min;
         public static float Range(float min, float max) => min + (max - min) * value;

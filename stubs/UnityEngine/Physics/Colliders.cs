@@ -75,8 +75,8 @@ namespace UnityEngine
     public class CapsuleCollider : Collider
     {
         public float radius = 0.5f, height = 2f;
-        public int direction = 1;
-        public Vector3 center;
+        internal int direction = 1;
+        internal Vector3 center;
 
         internal override List<PhysicsShape> shapes()
         {
@@ -91,7 +91,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
 
         internal override List<PhysicsShape> shapes()
         {

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~4, AllLayers = -1;
+        internal const int DefaultRaycastLayers = ~4, AllLayers = -1;
         static readonly HashSet<(Collider, Collider)> s_ignored = new HashSet<(Collider, Collider)>();
         static readonly bool[,] s_ignoredLayers = new bool[32, 32];
         static Dictionary<(Collider, Collider), bool> s_contacts = new Dictionary<(Collider, Collider), bool>();
@@ -22,13 +22,13 @@ namespace UnityEngine
             s_ignoredLayers[a_layer1, a_layer2] = s_ignoredLayers[a_layer2, a_layer1] = a_ignore;
         }
 
-        public static bool Raycast(Vector3 a_origin, Vector3 a_direction, float a_distance = Mathf.Infinity, int a_layerMask = DefaultRaycastLayers)
+        internal static bool Raycast(Vector3 a_origin, Vector3 a_direction, float a_distance = Mathf.Infinity, int a_layerMask = DefaultRaycastLayers)
         {
             RaycastHit hit;
             return Raycast(a_origin, a_direction, out hit, a_distance, a_layerMask);
         }
 
-        public static bool Raycast(Vector3 a_origin, Vector3 a_direction, out RaycastHit a_hit, float a_distance = Mathf.Infinity, int a_layerMask = DefaultRaycastLayers)
+        internal static bool Raycast(Vector3 a_origin, Vector3 a_direction, out RaycastHit a_hit, float a_distance = Mathf.Infinity, int a_layerMask = DefaultRaycastLayers)
         {
             a_hit = default(RaycastHit);
             List<RaycastHit> hits = cast(a_origin, a_direction, a_distance, a_layerMask);
@@ -40,11 +40,6 @@ namespace UnityEngine
         public static bool Raycast(Ray a_ray, float a_distance = Mathf.Infinity, int a_layerMask = DefaultRaycastLayers)
         {
             return Raycast(a_ray.origin, a_ray.direction, a_distance, a_layerMask);
-        }
-
-        public static bool Raycast(Ray a_ray, out RaycastHit a_hit, float a_distance = Mathf.Infinity, int a_layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(a_ray.origin, a_ray.direction, out a_hit, a_distance, a_layerMask);
         }
 
         public static RaycastHit[] RaycastAll(Ray a_ray, float a_distance = Mathf.Infinity, int a_layerMask = DefaultRaycastLayers)

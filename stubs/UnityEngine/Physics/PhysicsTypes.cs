@@ -9,8 +9,7 @@ namespace UnityEngine
     [System.Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
-        FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionZ = 8, FreezePosition = 14, FreezeRotation = 112
     }
 
     public struct RaycastHit
@@ -24,19 +23,18 @@ namespace UnityEngine
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
-    public struct ContactPoint
+    internal struct ContactPoint
     {
-        public Vector3 point, normal;
-        public Collider thisCollider, otherCollider;
+        internal Vector3 point, normal;
+        internal Collider thisCollider, otherCollider;
     }
 
     public class Collision
     {
         public Collider collider;
-        public Rigidbody rigidbody;
-        public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
-        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
+        internal Rigidbody rigidbody;
+        internal ContactPoint[] contacts;
+        internal Vector3 relativeVelocity;
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
     }
 

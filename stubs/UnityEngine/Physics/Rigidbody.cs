@@ -4,7 +4,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity, centerOfMass;
-        public float mass = 1f, drag, angularDrag = 0.05f;
+        internal float mass = 1f, drag, angularDrag = 0.05f;
         public bool isKinematic, useGravity = true;
         public RigidbodyConstraints constraints;
         public CollisionDetectionMode collisionDetectionMode;
@@ -15,7 +15,7 @@ namespace UnityEngine
             add(ref m_acceleration, ref m_velocityChange, a_force, a_mode, mass);
         }
 
-        public void AddTorque(Vector3 a_torque, ForceMode a_mode = ForceMode.Force)
+        internal void AddTorque(Vector3 a_torque, ForceMode a_mode = ForceMode.Force)
         {
             Collider c = GetComponent<Collider>();
             Vector3 e = c != null ? c.bounds.extents : Vector3.one * 0.5f;

@@ -7,9 +7,7 @@ namespace UnityEngine
 
     public enum HumanBodyBones
     {
-        Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
-        LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand,
-        LeftToes, RightToes, LeftEye, RightEye, Jaw
+        LeftFoot, RightFoot, Spine, Chest
     }
 
     public class Animator : Behaviour
@@ -23,12 +21,9 @@ namespace UnityEngine
             if (!ReferenceEquals(m_paramsOwner, this)) { m_params = new Dictionary<string, object>(m_params); m_paramsOwner = this; }
             m_params[name] = value;
         }
-        T get<T>(string name) => m_params.TryGetValue(name, out object v) && v is T t ? t : default;
 
         public void SetFloat(string name, float value) => set(name, value);
-        public float GetFloat(string name) => get<float>(name);
         public void SetBool(string name, bool value) => set(name, value);
-        public bool GetBool(string name) => get<bool>(name);
 
         // The avatar maps a humanoid bone to the descendant transform named like the bone.
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
@@ -46,16 +41,16 @@ namespace UnityEngine
         public void SetLookAtPosition(Vector3 lookAtPosition) { }
     }
 
-    public struct Keyframe
+    internal struct Keyframe
     {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+        internal float time, value;
+        internal Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        internal Keyframe[] keys;
+        internal AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }

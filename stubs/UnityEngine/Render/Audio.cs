@@ -13,14 +13,9 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool mute, loop, playOnAwake = true;
-        bool m_playing;
-        float m_start;
 
-        // a clip that is not looped stops by itself after its length
-        public bool isPlaying => m_playing && clip != null && (loop || Time.time - m_start < clip.length);
-
-        public void Play() { m_playing = clip != null; m_start = Time.time; }
-        public void Stop() => m_playing = false;
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
 

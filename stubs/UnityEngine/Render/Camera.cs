@@ -3,10 +3,11 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-        public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
+        public float fieldOfView = 60;
+        internal float nearClipPlane = 0.3f;
+        internal float aspect => Screen.width / (float)Screen.height;
+        internal int pixelWidth => Screen.width;
+        internal int pixelHeight => Screen.height;
 
         public static Camera main
         {
@@ -27,7 +28,7 @@ namespace UnityEngine
             return new Vector3((v.x / (t * aspect) + 1) * 0.5f * pixelWidth, (v.y / t + 1) * 0.5f * pixelHeight, v.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 s)
+        internal Vector3 ScreenToWorldPoint(Vector3 s)
         {
             float t = halfHeight(s.z);
             var v = new Vector3((s.x / pixelWidth * 2 - 1) * t * aspect, (s.y / pixelHeight * 2 - 1) * t, s.z);

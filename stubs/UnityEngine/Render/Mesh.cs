@@ -5,18 +5,16 @@ namespace UnityEngine
 {
     public class Mesh : Object
     {
-        Vector3[] m_vertices = new Vector3[0], m_normals = new Vector3[0];
+        Vector3[] m_vertices = new Vector3[0];
         int[] m_triangles = new int[0];
         Vector2[] m_uv = new Vector2[0];
         public Bounds bounds;
 
         public Vector3[] vertices { get => (Vector3[])m_vertices.Clone(); set { m_vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-        public Vector3[] normals { get => (Vector3[])m_normals.Clone(); set => m_normals = (Vector3[])value.Clone(); }
         public int[] triangles { get => (int[])m_triangles.Clone(); set => m_triangles = (int[])value.Clone(); }
         public Vector2[] uv { get => (Vector2[])m_uv.Clone(); set => m_uv = (Vector2[])value.Clone(); }
 
-        public void RecalculateBounds() => bounds = boundsOf(m_vertices);
-        public void Clear() { m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_triangles = new int[0]; m_uv = new Vector2[0]; bounds = default; }
+        internal void RecalculateBounds() => bounds = boundsOf(m_vertices);
 
         internal static Bounds boundsOf(IList<Vector3> points)
         {

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.ParticleSystem (Shuriken), ParticleSystemSimulationSpace and ParticleEmitter (Unity 4): no simulation, play state and set particles are kept.
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local, World }
+    public enum ParticleSystemSimulationSpace { World = 1 }
 
     public class ParticleEmitter : Component { }
 
@@ -10,7 +10,7 @@ namespace UnityEngine
         public struct Particle
         {
             public Vector3 position, velocity;
-            public float lifetime, startLifetime;
+            public float lifetime;
         }
 
         public bool loop = true, playOnAwake = true;
@@ -23,7 +23,6 @@ namespace UnityEngine
         public bool isPlaying => m_playing ?? playOnAwake;
         public int particleCount => m_particles.Length;
 
-        public void Play() => Play(true);
         public void Play(bool withChildren) => setPlaying(true, withChildren);
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) => setPlaying(false, withChildren);

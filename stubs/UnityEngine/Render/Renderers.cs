@@ -84,7 +84,7 @@ namespace UnityEngine
 
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { name = source.name; shader = source.shader; m_props = new Dictionary<string, object>(source.m_props); }
+        internal Material(Material source) { name = source.name; shader = source.shader; m_props = new Dictionary<string, object>(source.m_props); }
 
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
@@ -94,6 +94,6 @@ namespace UnityEngine
         public void SetColor(string name, Color color) => m_props[name] = color;
         public Color GetColor(string name) => get<Color>(name);
         public void SetTexture(string name, Texture texture) => m_props[name] = texture;
-        public Texture GetTexture(string name) => get<Texture>(name);
+        internal Texture GetTexture(string name) => get<Texture>(name);
     }
 }
