@@ -63,7 +63,6 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in s_behaviours.ToArray())
                     if (b.m_onEnabled && b.m_started && methods(b.GetType(), "OnGUI").Length > 0) { GUI.beginOnGUI(); message(b, "OnGUI"); }
             }));
-            if (s_pendingLevel >= 0) guard(() => loadNow(s_pendingLevel));
             for (int i = 0; i < s_destroyQueue.Count;)
             {
                 var x = s_destroyQueue[i];
@@ -71,6 +70,8 @@ namespace UnityEngine
                 s_destroyQueue.RemoveAt(i);
                 destroyNow(x.obj);
             }
+            // what was destroyed this frame is gone before the next level loads
+            if (s_pendingLevel >= 0) guard(() => loadNow(s_pendingLevel));
             prune();
             s_inFrame = false;
         }
