@@ -25,6 +25,21 @@ public static class DeathmatchLevel
 	// Main, the player camera with the loadout screen, the Deathmatch mode with its score screen: what every Deathmatch level holds
 	internal static void buildMatch()
 	{
+		GameObject cam = buildMainAndCamera();
+		DeathmatchHud.build(cam);
+
+		GameObject mode = new GameObject("Deathmatch");
+		mode.AddComponent<PhotonView>().viewID = 2;
+		Deathmatch dm = mode.AddComponent<Deathmatch>();
+		dm.scoreForKill = 1;
+		dm.scoreForSuicide = -1;
+		dm.m_scoreScreen = scoreScreen();
+		SteamObject.add();
+	}
+
+	// Main with its menus and the player camera with the loadout screen, what every level holds; returns the camera
+	internal static GameObject buildMainAndCamera()
+	{
 		// Main first: its Awake starts the test mode before the game mode wakes (Main.Awake -> GameMode.Awake)
 		GameObject main = new GameObject("Main");
 		main.AddComponent<PhotonView>().viewID = 1;
@@ -41,16 +56,8 @@ public static class DeathmatchLevel
 		cam.AddComponent<PlayerCamera>().staticOffset = new Vector3(0, 0, 40);
 		Prefabs.quad(cam, "ImageColor", new Vector3(0, 0, 0.5f), new Vector3(1.2f, 0.7f, 1)).gameObject.AddComponent<ImageColor>();
 		loadoutScreen(cam);
-		DeathmatchHud.build(cam);
 		GameMenus.add(main, cam);
-
-		GameObject mode = new GameObject("Deathmatch");
-		mode.AddComponent<PhotonView>().viewID = 2;
-		Deathmatch dm = mode.AddComponent<Deathmatch>();
-		dm.scoreForKill = 1;
-		dm.scoreForSuicide = -1;
-		dm.m_scoreScreen = scoreScreen();
-		SteamObject.add();
+		return cam;
 	}
 
 	internal static void build()
@@ -94,7 +101,7 @@ public static class DeathmatchLevel
 	}
 
 	// the loadout screen, in front of the camera (camera-local units; 10 ahead the view is about 20.5 x 11.5)
-	internal static void loadoutScreen(GameObject a_camera)
+	static void loadoutScreen(GameObject a_camera)
 	{
 		GameObject g = Prefabs.child(a_camera, "LoadoutScreen", new Vector3(0, 0, 10));
 		g.AddComponent<AudioSource>().playOnAwake = false;

@@ -41,24 +41,7 @@ public static class SiegeLevel
 
 	static void build()
 	{
-		// Main first: its Awake starts the test mode before the game mode wakes (Main.Awake -> GameMode.Awake)
-		GameObject main = new GameObject("Main");
-		main.AddComponent<PhotonView>().viewID = 1;
-		main.AddComponent<Main>();
-		main.AddComponent<CameraHandler>();
-		Prefabs.child(main, "GameMenu", Vector3.zero).AddComponent<GameMenu>().gameObject.SetActive(false);
-		Prefabs.child(main, "OptionsMenu", Vector3.zero).AddComponent<OptionsMenu>().gameObject.SetActive(false);
-		Prefabs.child(main, "HurtIndicator", Vector3.zero).AddComponent<HurtIndicator>();
-
-		// the player camera as in dm_Orbit: at +z looking back at the level plane (screen left is +x)
-		GameObject cam = new GameObject("PlayerCamera") { tag = "MainCamera" };
-		cam.transform.position = new Vector3(0, 0, 40);
-		cam.transform.eulerAngles = new Vector3(0, 180, 0);
-		cam.AddComponent<Camera>().fieldOfView = 60;
-		cam.AddComponent<AudioListener>();
-		cam.AddComponent<PlayerCamera>().staticOffset = new Vector3(0, 0, 40);
-		Prefabs.quad(cam, "ImageColor", new Vector3(0, 0, 0.5f), new Vector3(1.2f, 0.7f, 1)).gameObject.AddComponent<ImageColor>();
-		DeathmatchLevel.loadoutScreen(cam);
+		GameObject cam = DeathmatchLevel.buildMainAndCamera();
 		GameObject spectate = Prefabs.child(cam.transform.Find("LoadoutScreen").gameObject, "SpectateButton", new Vector3(4.6f, -4.6f, 0));
 		spectate.AddComponent<BoxCollider>().size = new Vector3(3, 1, 0.1f);
 		spectate.AddComponent<Button>().clickSound = Prefabs.clips("click")[0];
