@@ -1,12 +1,9 @@
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// The Deathmatch level "dm_Block": a square ShapedPlanet (pulled toward by its LinearShapedGravity) with a round moon
 /// above it, one spawn point below the square and rectangular level bounds. Like dm_Orbit, opened directly it starts
 /// Main's offline test mode.
-/// Also adds a screen line for each playing player (what a person would see of it: where it is, where it stands).
 /// </summary>
 public static class ShapedLevel
 {
@@ -21,12 +18,11 @@ public static class ShapedLevel
 	public const float HALF_SIDE = 6;
 
 	/// <summary>
-	/// Registers the level with the engine stand-in and the players' screen lines.
+	/// Registers the level with the engine stand-in.
 	/// </summary>
 	public static void register()
 	{
 		EngineHost.registerScene(NAME, build);
-		Scenes.addScreenLines(playerLines);
 	}
 
 	static void build()
@@ -54,17 +50,5 @@ public static class ShapedLevel
 		LevelBoundsRectangle bounds = boundsObject.AddComponent<LevelBoundsRectangle>();
 		bounds.halfSize = new Vector2(30, 25);
 		bounds.particleWarning = Prefabs.asset("Particles/OutOfBoundsWarning");
-	}
-
-	// `Player "name" (x,y) on Planet`: each live player's world position and the planet it stands on (or "in the air")
-	static IEnumerable<string> playerLines()
-	{
-		Main main = Object.FindObjectOfType<Main>();
-		if (main == null)
-			yield break;
-		foreach (Player p in main.getAllPlayers())
-			if (p != null && !p.getIsDeadOrInactive())
-				yield return string.Format(System.Globalization.CultureInfo.InvariantCulture, "Player \"{0}\" ({1:0.00},{2:0.00}) {3}",
-					p.name, p.transform.position.x, p.transform.position.y, p.CurrentPlanet == null ? "in the air" : "on " + p.CurrentPlanet.name);
 	}
 }
