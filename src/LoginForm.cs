@@ -121,6 +121,7 @@ public class LoginForm : MenuForm
                     }
                     break;
                 case UserPackets.VerificationResponse:
+                case UserPackets.PassResetResponse:
                     GUI.enabled = true;
 
                     showMessage(m_mainMenu.getUserResponse().getMessage());

@@ -123,14 +123,16 @@ public class MainMenu : MonoBehaviour
                     break;
             }
         }
-        else
+        else if (NightNodeServerConnection.getIsConnected())
         {
             m_loginForm.showGui();
             m_registerForm.showGui();
             if (PasswordReset)
                 m_passResetForm.showGui();
-            else
-                m_setNameForm.showGui();
+        }
+        else
+        {
+            m_setNameForm.showGui();
         }
 
         if (!NightNodeServerConnection.getIsConnected())

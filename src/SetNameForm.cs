@@ -43,9 +43,6 @@ public class SetNameForm : MenuForm
             Event.current.Equals(Event.KeyboardEvent("return")))
         {
             LocalPlayerProfile.getInstance().loginPlayer(m_playerName + "*");
-            // LoginForm answers the same Return with its empty-field or not-connected message
-            m_mainMenu.setUserResponse(null);
-            m_mainMenu.WaitMessage = null;
         }
     }
 

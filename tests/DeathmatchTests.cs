@@ -18,7 +18,7 @@ public class DeathmatchTests : GameTest
 		new GameObject("Profile").AddComponent<LocalPlayerProfile>().loginPlayer("Host");
 		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/ServerDataPrefab"));
 		new GameObject("LevelLoader", typeof(PhotonView), typeof(LevelLoader));
-		run("wait 1");
+		run("wait 2"); // connected to Photon
 		ServerData.ScoreLimit = a_scoreLimit;
 		ServerData.ManualGameStart = a_manualStart;
 		ServerData.getInstance().setLevelQueue(new List<string> { DeathmatchLevel.NAME, ShapedLevel.NAME });

@@ -8,9 +8,7 @@ public class HostJoinTests : GameTest
 	// the main menu, logged in without Steam, with these rooms of other players in the lobby ("NAME MODE PLAYERS MAX")
 	static void menu(params string[] a_rooms)
 	{
-		run("scene 1", "wait 2");
-		click("Player Name");
-		run("type Pilot", "wait 1", "press Return", "wait 2");
+		InGameMenuTests.logIn();
 		foreach (string room in a_rooms)
 			run("room " + room);
 		run("wait 2");

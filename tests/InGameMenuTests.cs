@@ -38,6 +38,7 @@ public class InGameMenuTests : GameTest
 	/// </summary>
 	internal static void logIn()
 	{
+		NightNodeServerConnection.disconnect();
 		NightNodeServerConnection.cancelConnect();
 		run(LOG_IN_COMMANDS);
 	}

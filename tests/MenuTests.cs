@@ -61,10 +61,13 @@ public class MenuTests : GameTest
 
 	static void click(string a_text, int a_index = 0) => InGameMenuTests.click(a_text, a_index);
 
-	// clicks a button that asks the server, runs frames until the answer is in
+	// clicks a button (or presses Return) that asks the server, runs frames until the answer is in
 	static void ask(string a_button)
 	{
-		click(a_button);
+		if (a_button == "Return")
+			run("press Return", "wait 1");
+		else
+			click(a_button);
 		for (int i = 0; i < 200 && UnityEngine.Object.FindObjectOfType<MainMenu>().WaitingForServer; i++)
 		{
 			Thread.Sleep(10);
@@ -96,11 +99,11 @@ public class MenuTests : GameTest
 		ask("Register Account");
 	}
 
-	static void logIn(string a_name, string a_password)
+	static void logIn(string a_name, string a_password, string a_submit = "Log In")
 	{
 		fill("User Name", a_name);
 		fill("Password", a_password);
-		ask("Log In");
+		ask(a_submit);
 	}
 
 	// what the server mailed to that address: "verification code" or "new password"
@@ -115,7 +118,11 @@ public class MenuTests : GameTest
 	[Fact]
 	public void playWithoutSteam()
 	{
-		menu();
+		// no account server answers: only the form that plays without one shows
+		NightNodeServerConnection.disconnect();
+		NightNodeServerConnection.cancelConnect();
+		run("scene 1", "wait 2");
+		Assert.DoesNotContain("Box \"Login\"", screen());
 		fill("Player Name", "Ace");
 		run("press Return", "wait 2");
 		Assert.Contains("Label \"Logged in as: Ace*\"", screen());
@@ -138,7 +145,7 @@ public class MenuTests : GameTest
 		fillPopup(".com");
 		ask("Submit");
 		Assert.Contains("Password successfully reset!", screen());
-		click("OK", 1); // MainMenu's message box comes after SetNameForm's OK
+		click("OK");
 
 		logIn("viper", mailed("viper@example.com", "new password"));
 		Assert.Contains("Enter the verification code", screen());
@@ -156,6 +163,7 @@ public class MenuTests : GameTest
 	public void wrongAnswersShowTheirMessage()
 	{
 		menu();
+		Assert.DoesNotContain("Play without Steam", screen());
 		(string[] fields, string message)[] logins =
 		{
 			(new[] { "nobody", "x" }, "Unknown user name!"),
@@ -172,8 +180,19 @@ public class MenuTests : GameTest
 		}
 		register("taken", "taken@example.com", "pw", "pw");
 		click("OK");
-		logIn("taken", "wrong");
+		logIn("taken", "wrong", "Return");
 		Assert.Contains("Label \"Wrong password!\"", screen());
+		click("OK");
+		Assert.Matches("Button \"Log In\" \\([0-9,]+\\)\n", screen());
+		Assert.DoesNotContain("Logged in as", screen());
+
+		// a reset for an address that no account uses: the server's refusal, then the menu again
+		click("Forgot Password?");
+		fillPopup("nobody@example.com");
+		ask("Submit");
+		Assert.Contains("Label \"No account uses the E-Mail nobody@example.com!\"", screen());
+		click("OK");
+		Assert.Matches("Button \"Log In\" \\([0-9,]+\\)\n", screen());
 		run("scene 1", "wait 2");
 		(string[] fields, string message)[] registrations =
 		{
@@ -209,6 +228,17 @@ public class MenuTests : GameTest
 			menu();
 			Assert.True(SteamManager.IsInitialized);
 			Assert.Contains("Label \"Logged in as: Alice\"", screen());
+
+			// the Steam name is the player's in a hosted match
+			click("Deathmatch");
+			click(DeathmatchLevel.NAME);
+			click("Start Server");
+			run("wait 30", "player Bob", "wait 30");
+			Main.getInstance().getCurrentGameMode().spawnLocalPlayer();
+			run("wait 260");
+			ServerData.getInstance().getPlayer("Bob").receiveDamage(999, Main.getInstance().getLocalPlayer(), "Pulse Rifle");
+			run("wait 2");
+			Assert.Contains("Label \"Alice killed Bob\"", screen());
 		}
 		finally
 		{

@@ -116,7 +116,7 @@ Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jet
 	{
 		new GameObject("Profile").AddComponent<LocalPlayerProfile>().loginPlayer("Host");
 		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/ServerDataPrefab"));
-		run("wait 1");
+		run("wait 2"); // connected to Photon
 		ProjectileCreator.getInstance();
 		ServerData.getInstance().setAvailableWeapons(WeaponCreator.getInstance().getWeaponList());
 		ServerData.getInstance().setAvailableUtilities(UtilityCreator.getInstance().getUtilityList());
@@ -137,7 +137,7 @@ Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jet
 			LuaVM.getInstance().rmNamespace(name);
 		new GameObject("Profile").AddComponent<LocalPlayerProfile>().loginPlayer("Bob");
 		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/ServerDataPrefab"));
-		run("wait 1");
+		run("wait 2"); // connected to Photon
 		PhotonNetwork.hostAddRoom("Host's game", 0, 1, 8);
 		PhotonNetwork.JoinRoom("Host's game");
 		run("wait 1");

@@ -61,13 +61,14 @@ public static class PhotonNetwork
         if (m_connected || m_busy) { Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'."); return false; }
         if (m_offline) { offlineMode = false; Debug.LogWarning("ConnectUsingSettings() disabled the offline mode. No longer offline."); }
         m_busy = true;
-        queue(() =>
+        // a real connection takes longer than a frame: the scene's scripts have started before it answers
+        queue(() => queue(() =>
         {
             m_busy = false;
             m_connected = true;
             send("OnConnectedToPhoton");
             joinLobby();
-        });
+        }));
         return true;
     }
 
