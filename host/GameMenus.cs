@@ -124,6 +124,7 @@ public static class GameMenus
 		Popup popup = popupObject.AddComponent<Popup>();
 		popup.hideWhenShown = page;
 		popup.alternativeButtons = new Button[0];
+		popup.onHide = p => { Options.applyResolution(); Options.saveOptionsFile(); }; // the chosen resolution applies and saves as the other options do
 		label(popupObject, "Title", new Vector3(0, 2.5f, 0), "options_resolution", TextAnchor.MiddleCenter);
 		ResolutionDropdown resolutions = grid<ResolutionDropdown>(popupObject, "ResolutionDropdown", new Vector3(-2.7f, 1.5f, 0), 4, 2);
 		Scenes.set(resolutions, "allowZeroSelections", true);

@@ -58,9 +58,9 @@ public static class MenuScene
 		host.gameModeSelection = labelledGrid<SingleSelectionGrid>(content, "Game mode", 5, 2, 1, "Orbital Warfare", "Deathmatch");
 		host.serverAccessSelection = labelledGrid<SingleSelectionGrid>(content, "Access", 4.3f, 2, 1, "Public", "Private");
 		RegionSelectionGrid region = labelledGrid<SingleSelectionGrid>(content, "Region", 3.6f, 4, 1, "EU", "US", "Asia", "Japan").gameObject.AddComponent<RegionSelectionGrid>();
-		host.mapSelections = labelledGrid<MultiSelectionGrid>(content, "Maps", 2.9f, 4, 2);
-		host.weaponSelections = labelledGrid<MultiSelectionGrid>(content, "Weapons", 1.5f, 4, 4);
-		host.utilitySelections = labelledGrid<MultiSelectionGrid>(content, "Utilities", -1.3f, 4, 1);
+		host.mapSelections = scrolled(labelledGrid<MultiSelectionGrid>(content, "Maps", 2.9f, 4, 2), 10.4f);
+		host.weaponSelections = scrolled(labelledGrid<MultiSelectionGrid>(content, "Weapons", 1.5f, 4, 4), 10.4f);
+		host.utilitySelections = scrolled(labelledGrid<MultiSelectionGrid>(content, "Utilities", -1.3f, 4, 1), 10.4f);
 		host.serverName = field(content, "Name", -2.2f, "");
 		host.maxPlayers = field(content, "Max players", -2.9f, "8");
 		host.scoreLimit = field(content, "Score limit", -3.6f, "20");
@@ -84,7 +84,7 @@ public static class MenuScene
 		string[] columns = { "Game", "Mode", "Players", "Ping" };
 		for (int i = 0; i < columns.Length; i++)
 			Prefabs.text(content, columns[i], new Vector3(new[] { -4.6f, 0.9f, 4.4f, 6.9f }[i], 2.2f, 0), columns[i], 0.05f, TextAnchor.MiddleLeft);
-		join.serverSelection = grid<SingleSelectionGrid>(content, "Rooms", new Vector3(-4.6f, 1.6f, 0), ROW, 1, 6);
+		join.serverSelection = scrolled(grid<SingleSelectionGrid>(content, "Rooms", new Vector3(-4.6f, 1.6f, 0), ROW, 1, 6), 13.6f);
 		join.filterName = field(content, "Join", -2.6f, "");
 		join.joinButton = button(content, "Join game", new Vector3(6, -2.6f, 0));
 		join.quickJoinDM = button(content, "Quick Deathmatch", new Vector3(-3.2f, -3.6f, 0));
@@ -93,6 +93,17 @@ public static class MenuScene
 		join.joiningInProgressPopup = popup(page, content, "Joining", false);
 		join.m_switchMasterPopup = popup(page, content, "SwitchingMaster", false);
 		return page;
+	}
+
+	// a scroll bar a_x right of the grid beside its rows, with a "v" at its foot: a click on the bar scrolls the grid there
+	static T scrolled<T>(T a_grid, float a_x) where T : SelectionButtonGrid
+	{
+		Rect rows = a_grid.ButtonArea;
+		GameObject bar = Prefabs.child(a_grid.gameObject, "ScrollBar", new Vector3(a_x, 0, 0));
+		Prefabs.text(bar, "Foot", new Vector3(0, rows.yMin - 0.2f, 0), "v", 0.05f, TextAnchor.MiddleCenter);
+		a_grid.Scroller = bar.AddComponent<ScrollBar>();
+		a_grid.Scroller.BarArea = new Rect(-0.25f, rows.yMin - 0.3f, 0.5f, rows.height + 0.6f);
+		return a_grid;
 	}
 
 	// a label at the left and a grid of menu buttons (a_columns a row, a_rows rows 0.7 apart) with these texts

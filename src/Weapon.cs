@@ -52,6 +52,10 @@ public abstract class Weapon : LuaComponent
     public float ReloadTime { get; private set; }
     /// <summary>Time at which the current reload ends.</summary>
     public float ReloadEndTime { get; private set; }
+    /// <summary>Charge time of a shot, as the script gives it (no shot of the game waits for it).</summary>
+    public float ChargeTime { get; private set; }
+    /// <summary>Delay of a shot, as the script gives it (no shot of the game waits for it).</summary>
+    public float Delay { get; private set; }
 
     /// <summary>The weapon's picture in the UI.</summary>
     public Texture2D UiPicture { get; private set; }
@@ -169,10 +173,10 @@ public abstract class Weapon : LuaComponent
     [RPC] public void setAccuracy(float a_value) { forward("setAccuracy", a_value); Accuracy = a_value; }
     /// <summary>Sets whether the weapon is automatic.</summary>
     [RPC] public void setIsAutomatic(bool a_value) { forward("setIsAutomatic", a_value); IsAutomatic = a_value; }
-    /// <summary>Ignored: no shot of the game waits for a charge time.</summary>
-    [RPC] public void setChargeTime(float a_value) { }
-    /// <summary>Ignored: no shot of the game waits for a delay.</summary>
-    [RPC] public void setDelay(float a_value) { }
+    /// <summary>Sets the charge time.</summary>
+    [RPC] public void setChargeTime(float a_value) { forward("setChargeTime", a_value); ChargeTime = a_value; }
+    /// <summary>Sets the delay.</summary>
+    [RPC] public void setDelay(float a_value) { forward("setDelay", a_value); Delay = a_value; }
     /// <summary>Sets the most ammo.</summary>
     [RPC] public void setMaxAmmo(int a_value) { forward("setMaxAmmo", a_value); MaxAmmo = a_value; }
     /// <summary>Sets the ammo left.</summary>

@@ -82,9 +82,12 @@ public class HostJoinTests : GameTest
 	[Fact]
 	public void joinThroughJoinPage()
 	{
-		menu("Alpha 0 2 8", "Bravo 1 1 4");
+		// Bravo is the seventh room: the six rows show it once the bar beside them (its foot "v") is clicked
+		menu("Alpha 0 2 8", "C 0 0 8", "D 0 0 8", "E 0 0 8", "F 0 0 8", "G 0 0 8", "Bravo 1 1 4");
 		click("Join");
 		Assert.Contains("Text \"2/8\"", screen());
+		Assert.DoesNotContain("Text \"1/4\"", screen());
+		click("v");
 		Assert.Contains("Text \"1/4\"", screen());
 		click("Bravo");
 		Assert.Equal("Bravo", Object.FindObjectOfType<PageJoin>().filterName.storedString);

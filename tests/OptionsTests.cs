@@ -132,6 +132,7 @@ public class OptionsTests : GameTest
 		click("Close");
 		Assert.Equal(1600, Options.CurrentResolution.width);
 		Assert.Equal(900, Options.CurrentResolution.height);
+		Assert.Contains("ResolutionWidth = 1600", File.ReadAllText("options.ini")); // a fresh start reads it
 		Assert.Contains("Text \"1600 x 900\"", screen());
 		Assert.Contains("Text \"Key bindings\"", screen());
 	}
