@@ -83,6 +83,7 @@ public static class SiegeLevel
 		foreach (Vector3 up in new[] { Vector3.up, Vector3.down })
 		{
 			GameObject b = Prefabs.child(root, a_team + (up.y > 0 ? "Generator" : "Factory"), a_planet + up * 8.5f);
+			b.tag = "Building"; // what the projectiles collide with
 			b.layer = LayerMask.NameToLayer("Building");
 			b.AddComponent<PhotonView>().viewID = a_viewId++;
 			BoxCollider box = b.AddComponent<BoxCollider>();

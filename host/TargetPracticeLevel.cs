@@ -31,6 +31,8 @@ public static class TargetPracticeLevel
 		{
 			GameObject target = new GameObject("Target" + (i + 1));
 			target.transform.position = targets[i];
+			target.tag = "Building"; // hit by the weapons as the Siege buildings are
+			target.layer = LayerMask.NameToLayer("Building");
 			target.AddComponent<PhotonView>().viewID = 10 + i;
 			target.AddComponent<SphereCollider>().radius = 1;
 			Scenes.set(target.AddComponent<DamageableEntity>(), "m_maxHealth", 50f);

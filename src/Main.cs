@@ -179,6 +179,7 @@ public class Main : Photon.MonoBehaviour
 			m_profile.loginPlayer("LocalPlayer");
 
 			m_serverData = ((GameObject)Instantiate(Resources.Load("Prefabs/ServerDataPrefab"))).GetComponent<ServerData>();
+			m_serverData = ServerData.getInstance(); // the menu's, if it came along: Awake destroys the new one then
 			m_serverData.setAvailableWeapons(WeaponCreator.getInstance().getWeaponList());
 			m_serverData.setAvailableUtilities(UtilityCreator.getInstance().getUtilityList());
 

@@ -53,11 +53,12 @@ public abstract class TeamMode : GameMode {
 
     /// <summary>
     /// Keeps the team lists up to date; the master puts players without a team into the smaller team.
-    /// A dead local player asks to change team with the change-team key.
+    /// A dead local player asks to change team with the change-team key where the match settings allow it (intro, match).
     /// </summary>
     public override void Update() {
         base.Update();
         if (m_localPlayer != null && m_localPlayer.getIsDeadOrInactive() && !isChatting()
+            && (m_gameStatus == GameStatus.NotStarted ? ServerData.AllowTeamChangeIntro : ServerData.AllowTeamChangeMatch)
             && (Input.GetKeyDown(Options.ChangeTeamKey) || Input.GetKeyDown(Options.AltChangeTeamKey)))
             requestTeamChange(m_localPlayer.getTeam() == Team.Cube ? Team.Prism : Team.Cube);
         if (m_serverData == null)

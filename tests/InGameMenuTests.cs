@@ -139,5 +139,23 @@ public class InGameMenuTests : GameTest
 		Assert.True(ServerData.TestMode);
 		Assert.Single(ServerData.getInstance().getPlayerList());
 		Assert.Same(Main.getInstance().getLocalPlayer(), ServerData.getInstance().getPlayerList()[0]);
+
+		// the loadout lists every weapon and utility; deployed with Chain Gun and Pulse Rifle, the player shoots a target dead
+		LoadoutScreen loadout = UnityEngine.Object.FindObjectOfType<LoadoutScreen>();
+		Assert.Equal(12, loadout.m_weaponGrid.GetComponentsInChildren<SelectionButton>().Length);
+		Assert.Equal(4, loadout.m_utilityGrid.GetComponentsInChildren<SelectionButton>().Length);
+		run("click " + at("Chain Gun"), "wait 2", "click " + at("Pulse Rifle") + " right", "wait 2");
+		click("Booster");
+		click("Deploy");
+		run("wait 260");
+		DamageableEntity target = GameObject.Find("Target2").GetComponent<DamageableEntity>();
+		SiegeTests.fire("Mouse0", target, 20);
+		run("wait 30");
+		float afterChainGun = target.getCurrentHealth();
+		Assert.InRange(afterChainGun, 1, 45);
+		SiegeTests.fire("Mouse1", target, 1);
+		Assert.Equal(afterChainGun - 12, target.getCurrentHealth());
+		SiegeTests.fire("Mouse0", target, 200);
+		Assert.Equal(0, target.getCurrentHealth());
 	}
 }

@@ -23,6 +23,21 @@ public class SiegeTests : GameTest
 		run("wait 120");
 	}
 
+	/// <summary>
+	/// Holds the fire key for the frames while the mouse follows the target, as a person aiming.
+	/// </summary>
+	internal static void fire(string a_key, Component a_target, int a_frames)
+	{
+		run("hold " + a_key);
+		for (int i = 0; i < a_frames; i++)
+		{
+			Vector3 s = Camera.main.WorldToScreenPoint(a_target.transform.position);
+			EngineHost.mouse(s.x, Screen.height - s.y);
+			EngineHost.step();
+		}
+		run("release " + a_key, "wait 1");
+	}
+
 	[Fact]
 	public void playersGetTeamsSpawnAtTheirTeamsPointsAndSeeFriendFromFoe()
 	{
@@ -53,6 +68,8 @@ public class SiegeTests : GameTest
 	[Fact]
 	public void playersChangeTeamByKeyOrByAskingTheMaster()
 	{
+		ServerData.ManualGameStart = true; // the intro lasts until the master starts the match
+		ServerData.AllowTeamChangeMatch = true; // team change allowed during the match, not in the intro
 		run("scene " + SiegeLevel.NAME, "wait 2", "player Bob", "player Carl", "wait 5");
 		Player bob = player("Bob");
 		PhotonNetwork.hostRpcFrom(bob.photonView.owner, mode().photonView, "requestJoinTeam", bob.photonView.viewID, (int)Team.Cube);
@@ -62,14 +79,20 @@ public class SiegeTests : GameTest
 		Assert.NotNull(mode().m_cubeScoreScreen.getScoreFor(bob));
 		Assert.Null(mode().m_prismScoreScreen.getScoreFor(bob));
 
-		// the dead local player switches with the change-team key
+		// the dead local player switches with the change-team key where the settings allow it: not in this intro
 		Assert.Equal(Team.Cube, local().getTeam());
+		run("press M", "wait 2");
+		Assert.Equal(Team.Cube, local().getTeam());
+		InGameMenuTests.click("Start Game");
 		run("press M", "wait 2");
 		Assert.Equal(Team.Prism, local().getTeam());
 		Assert.Contains(local(), mode().getTeamList(Team.Prism));
 		Assert.DoesNotContain(local(), mode().getTeamList(Team.Cube));
 		Assert.NotNull(mode().m_prismScoreScreen.getScoreFor(local()));
 		Assert.Null(mode().m_cubeScoreScreen.getScoreFor(local()));
+		ServerData.AllowTeamChangeMatch = false;
+		run("press M", "wait 2");
+		Assert.Equal(Team.Prism, local().getTeam());
 	}
 
 	[Fact]
@@ -116,6 +139,25 @@ public class SiegeTests : GameTest
 		Quaternion barrel = cannon.Find("Barrel").rotation;
 		run("wait 20");
 		Assert.NotEqual(barrel, cannon.Find("Barrel").rotation);
+	}
+
+	[Fact]
+	public void aChainGunStreamHurtsAnEnemyBuildingUntilItFalls()
+	{
+		// the local Cube player with a Chain Gun, past its spawn protection, runs up to its generator and fires at Prism's
+		run("scene " + SiegeLevel.NAME, "wait 7");
+		local().spawnCall("ChainGun", "", "");
+		local().setIsDead(false, false);
+		run("wait 190", "hold W", "wait 60", "release W", "wait 10");
+		Building generator = mode().getPrismBuildings()[0];
+		fire("Mouse0", generator, 150);
+		Assert.InRange(generator.getCurrentHealth(), 1, 490);
+		Assert.Equal(500 - generator.getCurrentHealth(), score(local()).getStatFloat(PlayerScore.Stat.BuildingDamage));
+
+		// worn down to its last 5, the stream destroys it
+		generator.receiveDamage(generator.getCurrentHealth() - 5, local(), "Chain Gun");
+		fire("Mouse0", generator, 50);
+		Assert.True(generator.getIsDeadOrInactive());
 	}
 
 	[Fact]

@@ -5,6 +5,7 @@ ChainSawHitBox.Lifetime = 0.15
 ChainSawHitBox.OnlyDealDamageOnce = true
 ChainSawHitBox.FollowSource = true
 ChainSawHitBox:addCollideWith("Player")
+ChainSawHitBox:addCollideWith("Building")
 
 ChainSawHitBox:bindConstructor(function(hitBox)
     hitBox:createSphereCollider(1.2)

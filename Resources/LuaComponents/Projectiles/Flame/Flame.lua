@@ -1,9 +1,10 @@
--- Flame Gun flame: burns the players it passes through, goes out on planets and shields.
+-- Flame Gun flame: burns the players and buildings it passes through, goes out on planets and shields.
 Flame.ProjectileType = "Bullet"
 Flame.Damage = 2
 Flame.Dps = 20
 Flame.Lifetime = 0.4
 Flame:addCollideWith("Player")
+Flame:addCollideWith("Building")
 Flame:addCollideWith("Planet")
 Flame:addCollideWith("Shield")
 
@@ -12,7 +13,7 @@ Flame:bindConstructor(function(flame)
     flame.rigidbody.constraints = 0 -- RigidbodyConstraints.None: the flame flies with its velocity
     flame:createSphereCollider(0.5)
     function self.OnHit(collider, tag, position, damage)
-        if tag ~= "Player" then flame:kill() end
+        if tag ~= "Player" and tag ~= "Building" then flame:kill() end
     end
     return self
 end)

@@ -4,6 +4,7 @@ Grenade.Damage = 5
 Grenade.Lifetime = 2.5
 Grenade.GravityMass = 1
 Grenade:addCollideWith("Player")
+Grenade:addCollideWith("Building")
 Grenade:addCollideWith("Planet")
 Grenade:addCollideWith("Shield")
 
@@ -11,9 +12,9 @@ Grenade:bindConstructor(function(bullet)
     local self = { this = bullet }
     bullet.rigidbody.constraints = 0 -- RigidbodyConstraints.None: the bullet flies with its velocity
     bullet:createSphereCollider(0.3)
-    -- Dies on planets and shields, and on the players it damages (not on its owner).
+    -- Dies on planets and shields, and on the players and buildings it damages (not on its owner).
     function self.OnHit(collider, tag, position, damage)
-        if (tag ~= "Player" or damage) and not bullet:getIsDead() then bullet:kill() end
+        if (tag ~= "Player" and tag ~= "Building" or damage) and not bullet:getIsDead() then bullet:kill() end
     end
     function self.OnDestroy()
         bullet:createExplosionAtThis(40, 3.5, 15)

@@ -3,6 +3,7 @@ Hornet.ProjectileType = "Bullet"
 Hornet.Damage = 10
 Hornet.Lifetime = 3
 Hornet:addCollideWith("Player")
+Hornet:addCollideWith("Building")
 Hornet:addCollideWith("Planet")
 Hornet:addCollideWith("Shield")
 
@@ -10,9 +11,9 @@ Hornet:bindConstructor(function(bullet)
     local self = { this = bullet }
     bullet.rigidbody.constraints = 0 -- RigidbodyConstraints.None: the bullet flies with its velocity
     bullet:createSphereCollider(0.25)
-    -- Dies on planets and shields, and on the players it damages (not on its owner).
+    -- Dies on planets and shields, and on the players and buildings it damages (not on its owner).
     function self.OnHit(collider, tag, position, damage)
-        if (tag ~= "Player" or damage) and not bullet:getIsDead() then bullet:kill() end
+        if (tag ~= "Player" and tag ~= "Building" or damage) and not bullet:getIsDead() then bullet:kill() end
     end
     function self.OnUpdate(dt)
         local owner, position = bullet.OwningPlayer, bullet:getPosition()

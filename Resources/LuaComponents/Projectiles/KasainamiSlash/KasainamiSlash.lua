@@ -5,6 +5,7 @@ KasainamiSlash.Lifetime = 0.25
 KasainamiSlash.OnlyDealDamageOnce = true
 KasainamiSlash.FollowSource = true
 KasainamiSlash:addCollideWith("Player")
+KasainamiSlash:addCollideWith("Building")
 
 KasainamiSlash:bindConstructor(function(slash)
     slash:createSphereCollider(1.6)

@@ -1,10 +1,11 @@
--- Phase Orb orb: slow, phases through planets, burns the players it passes through; only shields stop it.
+-- Phase Orb orb: slow, phases through planets, burns the players and buildings it passes through; only shields stop it.
 Orb.ProjectileType = "Bullet"
 Orb.Damage = 10
 Orb.Dps = 30
 Orb.Lifetime = 3
 Orb.PresetMesh = "Models/PhaseOrb"
 Orb:addCollideWith("Player")
+Orb:addCollideWith("Building")
 Orb:addCollideWith("Shield")
 
 Orb:bindConstructor(function(orb)
