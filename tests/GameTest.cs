@@ -77,6 +77,21 @@ public abstract class GameTest
 		}
 	}
 
+	/// <summary>
+	/// Holds the fire key for the frames while the mouse follows the target, as a person aiming.
+	/// </summary>
+	protected static void fire(string a_key, Component a_target, int a_frames)
+	{
+		run("hold " + a_key);
+		for (int i = 0; i < a_frames; i++)
+		{
+			Vector3 s = Camera.main.WorldToScreenPoint(a_target.transform.position);
+			EngineHost.mouse(s.x, Screen.height - s.y);
+			EngineHost.step();
+		}
+		run("release " + a_key, "wait 1");
+	}
+
 	protected static string screen()
 	{
 		return string.Join("\n", EngineHost.screen());

@@ -149,13 +149,13 @@ public class InGameMenuTests : GameTest
 		click("Deploy");
 		run("wait 260");
 		DamageableEntity target = GameObject.Find("Target2").GetComponent<DamageableEntity>();
-		SiegeTests.fire("Mouse0", target, 20);
+		fire("Mouse0", target, 20);
 		run("wait 30");
 		float afterChainGun = target.getCurrentHealth();
 		Assert.InRange(afterChainGun, 1, 45);
-		SiegeTests.fire("Mouse1", target, 1);
+		fire("Mouse1", target, 1);
 		Assert.Equal(afterChainGun - 12, target.getCurrentHealth());
-		SiegeTests.fire("Mouse0", target, 200);
+		fire("Mouse0", target, 200);
 		Assert.Equal(0, target.getCurrentHealth());
 	}
 }

@@ -23,21 +23,6 @@ public class SiegeTests : GameTest
 		run("wait 120");
 	}
 
-	/// <summary>
-	/// Holds the fire key for the frames while the mouse follows the target, as a person aiming.
-	/// </summary>
-	internal static void fire(string a_key, Component a_target, int a_frames)
-	{
-		run("hold " + a_key);
-		for (int i = 0; i < a_frames; i++)
-		{
-			Vector3 s = Camera.main.WorldToScreenPoint(a_target.transform.position);
-			EngineHost.mouse(s.x, Screen.height - s.y);
-			EngineHost.step();
-		}
-		run("release " + a_key, "wait 1");
-	}
-
 	[Fact]
 	public void playersGetTeamsSpawnAtTheirTeamsPointsAndSeeFriendFromFoe()
 	{

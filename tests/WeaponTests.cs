@@ -24,18 +24,7 @@ public class WeaponTests : GameTest
 		m_target.transform.position = m_local.transform.position + m_local.transform.rotation * new Vector3(a_distance, 0.4f, 0);
 	}
 
-	// holds the key for the frames while the mouse follows the target, as a person aiming
-	void fire(string a_key, int a_frames)
-	{
-		run("hold " + a_key);
-		for (int i = 0; i < a_frames; i++)
-		{
-			Vector3 s = Camera.main.WorldToScreenPoint(m_target.transform.position);
-			EngineHost.mouse(s.x, Screen.height - s.y);
-			EngineHost.step();
-		}
-		run("release " + a_key, "wait 1");
-	}
+	void fire(string a_key, int a_frames) => fire(a_key, m_target, a_frames);
 
 	[Fact]
 	public void chainGunAndPulseRifleHitTheJoinedPlayerUntilItDies()
