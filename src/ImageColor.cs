@@ -14,6 +14,8 @@ public class ImageColor : MonoBehaviour
 		{
 			//this gives a smooth transition
 			renderer.material.SetColor("_color", Color.Lerp(m_fromColor,m_targetColor,1-((m_fadeDoneTime-Time.time)/m_fadeTime)));
+			if(Time.time >= m_fadeDoneTime)
+				m_fadeStartTime = float.MaxValue; //the fade is done: the color stays until the next fade or setColor
 		}
 	}
 	public void fadeToColor(Color a_color, float a_fadeTime)
@@ -22,6 +24,7 @@ public class ImageColor : MonoBehaviour
 		m_fadeTime = a_fadeTime;
 		m_fromColor = renderer.material.GetColor("_color");
 		m_targetColor = a_color;
+		m_fadeStartTime = Time.time;
 		m_fadeDoneTime = Time.time + m_fadeTime;
 	}
 	public void fadeBetween(Color a_startColor, Color a_endColor, float a_fadeTime, float a_fadeDelay = 0.0f)

@@ -49,6 +49,8 @@ public class MultiSelectionGrid : SelectionButtonGrid
         selections[index] = selected;
 
         getOrAddButton(index);
+        if (selectionListener != null)
+            selectionListener(this, index, selected);
     }
 
     public override void onButtonClick(Button button)
@@ -63,6 +65,8 @@ public class MultiSelectionGrid : SelectionButtonGrid
             }
 
             selections[buttonPosToID(selButton.id)] = selButton.IsPressed;
+            if (selectionListener != null)
+                selectionListener(this, buttonPosToID(selButton.id), selButton.IsPressed);
         }
     }
 

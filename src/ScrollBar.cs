@@ -160,7 +160,7 @@ public class ScrollBar : MonoBehaviour {
                                      barArea.width + m_scrollAreaSize * 2, 
                                      barArea.height))) {
                 float currentMousePos = localIntersection.y;
-                if (currentMousePos != mousePrevY) { 
+                if (currentMousePos != mousePrevY && scrollHeight < 1) { 
                     ScrollPosition += (mousePrevY - currentMousePos) * maxScroll / ((1 - scrollHeight) * barArea.height);
                     mousePrevY = currentMousePos;
                 }

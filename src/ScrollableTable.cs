@@ -63,8 +63,8 @@ public class ScrollableTable : TextTable {
 
     public override void setString(int row, int column, string text) {
         containingStrings[row][column] = text;
-        row -= Scroller == null ? 0 : Mathf.FloorToInt(scroller.ScrollPosition);
-        if (row >= 0 && row <= maxRows) {
+        row -= Scroller == null ? 0 : Mathf.RoundToInt(scroller.ScrollPosition);
+        if (row >= 0 && row < maxRows) {
             base.setString(row, column, text);
         }
     }
@@ -122,10 +122,10 @@ public class ScrollableTable : TextTable {
         }
         containingStrings[row] = fullCols;
 
-        int scrollRow = Scroller == null ? 0 : Mathf.FloorToInt(scroller.ScrollPosition);
+        int scrollRow = Scroller == null ? 0 : Mathf.RoundToInt(scroller.ScrollPosition);
         row -= scrollRow;
 
-        if (row >= 0 && row <= maxRows) {
+        if (row >= 0 && row < maxRows) {
             base.setRow(row, texts);
         }
     }

@@ -57,7 +57,7 @@ public class SelectionButton : Button {
         if(Time.time < PressCooldown) {
             return;
         }
-        playSound(clickSound);
+        playSound(canBeToggled && isPressed && unselectSound != null ? unselectSound : clickSound);
         if (canBeToggled) {
             IsPressed = !isPressed;
         }

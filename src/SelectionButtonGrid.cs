@@ -40,6 +40,9 @@ public struct ButtonProp {
 	}
 	
 	public void setText(int index, string text, bool expression) {
+		if (texts == null || texts.Length <= index) {
+			Array.Resize(ref texts, index+1);
+		}
 		texts[index] = text;
 		if (isExpression == null || isExpression.Length <= index) {
 			Array.Resize(ref isExpression, index+1);
@@ -68,7 +71,7 @@ public struct ButtonProp {
 			throw new ArgumentOutOfRangeException();
 		}
 		else if (texts != null && index < texts.Length) {
-			return (index < isExpression.Length && isExpression[index] && LanguageManager.Instance != null) ?
+			return (isExpression != null && index < isExpression.Length && isExpression[index] && LanguageManager.Instance != null) ?
 				LanguageManager.Instance.getExpression(texts[index]) : texts[index];
 		}
 		else {
@@ -99,13 +102,13 @@ public struct ButtonProp {
 		}
 		Pair<string, bool>[] allTextData = new Pair<string, bool>[texts.Length];
 		for (int i = 0; i < texts.Length; ++i) {
-			allTextData[i] = new Pair<string, bool>(texts[i], i < isExpression.Length && isExpression[i]);
+			allTextData[i] = new Pair<string, bool>(texts[i], isExpression != null && i < isExpression.Length && isExpression[i]);
 		}
 		return allTextData;
 	}
 
 	public Pair<string, bool> getTextData(int index) {
-		return new Pair<string, bool>(texts[index], index < isExpression.Length && isExpression[index]);
+		return new Pair<string, bool>(texts[index], isExpression != null && index < isExpression.Length && isExpression[index]);
 	}
 }
 
@@ -200,8 +203,8 @@ public class SelectionButtonGrid : MonoBehaviour {
 			}
 			if (this.buttonProps.Count > value) {
 				this.buttonProps.RemoveRange(value, this.buttonProps.Count-value);
-				if (this.scrollTop + m_buttons.Length > value) {
-					ScrollTop = value - m_buttons.Length;
+				if (this.scrollTop * calculateRowLength() + m_buttons.Length > value) {
+					ScrollTop = Mathf.CeilToInt((value - m_buttons.Length) / (float)calculateRowLength());
 					for (int i = buttonIDToPos(value); i < this.m_buttons.Length; ++i) {
 						if (this.m_buttons[i] != null) {
 							GameObject.DestroyImmediate(this.m_buttons[i].gameObject);
@@ -253,7 +256,7 @@ public class SelectionButtonGrid : MonoBehaviour {
 			if (this.buttonSeparation > 0 && this.rowSeparation > 0) {
 				int maxScrollPos = Mathf.FloorToInt(buttonArea.height / rowSeparation);
 				int maxScrollTop = Mathf.CeilToInt(this.buttonProps.Count / (1 + Mathf.Floor(buttonArea.width / buttonSeparation)));
-				value = Mathf.Clamp(value, 0, maxScrollTop-maxScrollPos);
+				value = Mathf.Clamp(value, 0, Mathf.Max(0, maxScrollTop-maxScrollPos));
 				if (scrollTop != value) {
 					scrollTop = value;
 					updateButtonObjectCount();

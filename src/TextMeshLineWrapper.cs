@@ -115,6 +115,7 @@ public class TextMeshLineWrapper : MonoBehaviour
 				sum = 0;
 				if (currentSeperator == lineStart)
 				{
+					sum = characterWidths[curInd];
 					cutPositions.Push(curInd);
 
 					lineStart = currentSeperator = ++curInd;

@@ -42,6 +42,10 @@ public class HostJoinTests : GameTest
 	{
 		menu();
 		click("Host");
+		// the one map fills the bar: dragging it leaves the maps where they are
+		string[] v = InGameMenuTests.at("v").Split(' ');
+		run("mouse " + v[0] + " " + v[1], "hold Mouse0", "wait 1", "mouse " + v[0] + " " + (int.Parse(v[1]) - 20), "wait 1", "release Mouse0", "wait 1");
+		Assert.Equal(0f, Object.FindObjectOfType<PageHost>().mapSelections.Scroller.ScrollPosition);
 		click("Deathmatch");
 		click("Orbit");
 		click("Private");
@@ -89,6 +93,11 @@ public class HostJoinTests : GameTest
 		Assert.DoesNotContain("Text \"1/4\"", screen());
 		click("v");
 		Assert.Contains("Text \"1/4\"", screen());
+		// a filter that leaves fewer rooms than rows, while scrolled down, shows them from the top
+		click("Orbital Warfare");
+		click("Refresh");
+		Assert.Contains("Text \"1/4\"", screen());
+		Assert.DoesNotContain("Text \"2/8\"", screen());
 		click("Bravo");
 		Assert.Equal("Bravo", Object.FindObjectOfType<PageJoin>().filterName.storedString);
 		click("Join game");

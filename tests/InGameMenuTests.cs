@@ -72,6 +72,11 @@ public class InGameMenuTests : GameTest
 		Assert.False(Gui3d.Disabled);
 		Assert.Equal(0f, Main.getInstance().ImageColor.renderer.material.GetColor("_color").a, 2);
 		Assert.DoesNotContain("Text \"Resume\"", screen());
+
+		// once the fade is done, a colour set on the view stays
+		Main.getInstance().ImageColor.setColor(Color.red);
+		run("wait 2");
+		Assert.Equal(Color.red, Main.getInstance().ImageColor.renderer.material.GetColor("_color"));
 	}
 
 	[Fact]
