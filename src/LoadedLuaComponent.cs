@@ -208,7 +208,7 @@ public class LoadedLuaComponent {
 	private AudioSource setClipIfMissing (GameObject gameObject, String a_name) {
 		if (gameObject == null) throw new ArgumentException("gameObject");
 		if (a_name == null) throw new ArgumentNullException("a_name");
-		var audioSource = gameObject.audio ?? gameObject.AddComponent<AudioSource>();
+		var audioSource = gameObject.audio != null ? gameObject.audio : gameObject.AddComponent<AudioSource>();
 		if (audioSource.clip == null) {
 			AudioClip clip;
 			if (m_preloadedSounds.TryGetValue (a_name, out clip) || (clip = Resources.Load<AudioClip>(SOUND_PATH+a_name)) != null) {

@@ -67,7 +67,7 @@ public class LoadedWeapon : LoadedLuaComponent
     public float HitScanAccuracy { get; set; }
     public float Delay { get; set; }
     public string WeaponName { get; set; }
-    public string PrefabName { get; set; }
+    public string PrefabName { get { return m_prefabName; } set { m_prefabName = value; } }
     public int MaxAmmo { get; set; }
     public int StartAmmo { get; set; }
     public float CoreRefill { get; set; }

@@ -385,10 +385,10 @@ public abstract class LuaComponent : Photon.MonoBehaviour
     [RPC]
     public GameObject playSoundWithParentId(string a_name, int a_parent)
     {
-        Transform t = PhotonView.Find(a_parent).transform;
-        if (t == null)
+        PhotonView view = PhotonView.Find(a_parent);
+        if (view == null)
             return null;
-        return instantiateSoundWithParent(a_name, t, false);
+        return playSoundWithParent(a_name, view.transform, false);
     }
 
     public GameObject instantiateSound(string a_name, bool a_network)
@@ -448,10 +448,10 @@ public abstract class LuaComponent : Photon.MonoBehaviour
     [RPC]
     GameObject instantiateSoundWithParentId(string a_name, int a_parent)
     {
-        Transform t = PhotonView.Find(a_parent).transform;
-        if (t == null)
+        PhotonView view = PhotonView.Find(a_parent);
+        if (view == null)
             return null;
-        return instantiateSoundWithParent(a_name, t, false);
+        return instantiateSoundWithParent(a_name, view.transform, false);
     }
 
     public GameObject instantiateParticle(string a_name, bool a_network = false)
@@ -527,10 +527,10 @@ public abstract class LuaComponent : Photon.MonoBehaviour
     [RPC]
     public GameObject instantiateParticleWithParentId(string a_name, int a_parent)
     {
-        Transform t = PhotonView.Find(a_parent).transform;
-        if (t == null)
+        PhotonView view = PhotonView.Find(a_parent);
+        if (view == null)
             return null;
-        return instantiateParticleWithParent(a_name, t, false);
+        return instantiateParticleWithParent(a_name, view.transform, false);
     }
 
     public GameObject instantiateParticleWithParentAt(string a_name, Transform a_parent, Vector3 a_localPosition, Quaternion a_localRotation, bool a_network)
@@ -557,10 +557,10 @@ public abstract class LuaComponent : Photon.MonoBehaviour
     [RPC]
     public GameObject instantiateParticleWithParentIdAt(string a_name, int a_parent, Vector3 a_localPosition, Quaternion a_localRotation)
     {
-        Transform t = PhotonView.Find(a_parent).transform;
-        if (t == null)
+        PhotonView view = PhotonView.Find(a_parent);
+        if (view == null)
             return null;
-        return instantiateParticleWithParentAt(a_name, t, a_localPosition, a_localRotation, false);
+        return instantiateParticleWithParentAt(a_name, view.transform, a_localPosition, a_localRotation, false);
     }
 
     public Explosion createExplosionWithSource(Vector2 a_position, float a_damage, float a_radius, float a_knockback, string source)

@@ -120,11 +120,11 @@ public class QuaternionWrapper
     {
         if (forward.Equals(Vector3.zero))
         {
-            return new Quaternion();
+            return Quaternion.identity;
         }
         else if (upwards.Equals(Vector3.zero))
         {
-            return new Quaternion();
+            return Quaternion.identity;
         }
         else
         {

@@ -106,7 +106,9 @@ public class ServerData : Photon.MonoBehaviour
 	public void OnPhotonPlayerDisconnected(PhotonPlayer a_pp)
 	{
 		Debug.Log("Player " + a_pp.ToString() + " disconnected");
-		CurrentGameMode.rmPlayer(m_players[a_pp], a_pp);
+		Player player;
+		if (m_players.TryGetValue(a_pp, out player) && CurrentGameMode)
+			CurrentGameMode.rmPlayer(player, a_pp);
 		m_players.Remove(a_pp);
 	}
 
@@ -309,17 +311,19 @@ public class ServerData : Photon.MonoBehaviour
 	}
 	
 	[RPC]
-	public void addWeaponFromByteArray(string a_luaFileName, byte[] a_weaponAsBytes, string a_weaponName)
+	public void addWeaponFromByteArray(string a_luaFileName, byte[] a_weaponAsBytes, string a_weaponName, PhotonMessageInfo a_pmi)
 	{
 		char[] tmp = new char[a_weaponAsBytes.Length / 2];
 		Buffer.BlockCopy(a_weaponAsBytes, 0, tmp, 0, a_weaponAsBytes.Length);
 
-		addWeapon(a_luaFileName, new string(tmp), a_weaponName);
+		addWeapon(a_luaFileName, new string(tmp), a_weaponName, a_pmi);
 	}
 	
 	[RPC]
-	public void addWeapon(string a_luaFileName, string a_luaString, string a_weaponName)
+	public void addWeapon(string a_luaFileName, string a_luaString, string a_weaponName, PhotonMessageInfo a_pmi)
 	{
+		if (a_pmi.sender != PhotonNetwork.masterClient)
+			return;
 		LoadedWeapon w = WeaponCreator.getInstance().createWeaponFromString(a_luaFileName, a_luaString);
 		w.WeaponName = a_weaponName;
 		m_weaponList.Add(a_luaFileName);
@@ -348,17 +352,19 @@ public class ServerData : Photon.MonoBehaviour
 	}
 
 	[RPC]
-	public void addProjectileFromByteArray(string a_luaFileName, byte[] a_stringAsBytes)
+	public void addProjectileFromByteArray(string a_luaFileName, byte[] a_stringAsBytes, PhotonMessageInfo a_pmi)
 	{
 		char[] tmp = new char[a_stringAsBytes.Length / 2];
 		Buffer.BlockCopy(a_stringAsBytes, 0, tmp, 0, a_stringAsBytes.Length);
 
-		addProjectile(a_luaFileName, new string(tmp));
+		addProjectile(a_luaFileName, new string(tmp), a_pmi);
 	}
 
 	[RPC]
-	public void addProjectile(string a_luaFileName, string a_luaString)
+	public void addProjectile(string a_luaFileName, string a_luaString, PhotonMessageInfo a_pmi)
 	{
+		if (a_pmi.sender != PhotonNetwork.masterClient)
+			return;
 		ProjectileCreator.getInstance().createProjectileFromString(a_luaFileName, a_luaString);
 	}
 
@@ -384,17 +390,19 @@ public class ServerData : Photon.MonoBehaviour
 	}
 	
 	[RPC]
-	public void addUtilityFromByteArray(string a_luaFileName, byte[] a_luaAsBytes, string a_utilityName)
+	public void addUtilityFromByteArray(string a_luaFileName, byte[] a_luaAsBytes, string a_utilityName, PhotonMessageInfo a_pmi)
 	{
 		char[] tmp = new char[a_luaAsBytes.Length / 2];
 		Buffer.BlockCopy(a_luaAsBytes, 0, tmp, 0, a_luaAsBytes.Length);
 
-		addUtility(a_luaFileName, new string(tmp), a_utilityName);
+		addUtility(a_luaFileName, new string(tmp), a_utilityName, a_pmi);
 	}
 	
 	[RPC]
-	public void addUtility(string a_luaFileName, string a_luaString, string a_utilityName)
+	public void addUtility(string a_luaFileName, string a_luaString, string a_utilityName, PhotonMessageInfo a_pmi)
 	{
+		if (a_pmi.sender != PhotonNetwork.masterClient)
+			return;
 		LoadedUtility u = UtilityCreator.getInstance().createUtilityFromString(a_luaFileName, a_luaString);
 		u.UtilityName = a_utilityName;
 		m_utilityList.Add(a_luaFileName);

@@ -102,8 +102,9 @@ public class Utility : LuaComponent
 				m_unequipFunc = (LuaFunction)m_luaTable["OnUnequip"];
 				m_fireDownFunc = (LuaFunction)m_luaTable["OnFireDown"];
 				m_fireUpFunc = (LuaFunction)m_luaTable["OnFireUp"];
-				m_activateFunc = (LuaFunction)m_luaTable["OnActivate"];
 			}
+			// bound on clients too: activate() sends the activation to the master when the script has it
+			m_activateFunc = (LuaFunction)m_luaTable["OnActivate"];
 			
 			m_localEquipFunc = (LuaFunction)m_luaTable["OnLocalEquip"];
 			m_localUnequipFunc = (LuaFunction)m_luaTable["OnLocalUnequip"];

@@ -164,6 +164,13 @@ Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jet
 		Assert.Equal(4, sent.Count(s => s.method.StartsWith("receive") && ((byte[])s.args[2]).Take(4).SequenceEqual(new byte[] { 137, 80, 78, 71 })));
 
 		PhotonPlayer master = join();
+		// the same scripts from a player who is not the master are not loaded
+		PhotonPlayer other = PhotonNetwork.hostAddPlayer("Eve");
+		foreach (var s in sent.Where(s => s.method == "addWeaponFromByteArray" || s.method == "addProjectile" || s.method == "addUtility"))
+			PhotonNetwork.hostRpcFrom(other, ServerData.getInstance().photonView, s.method, s.args);
+		Assert.Null(LuaVM.getInstance().getNamespaceObject("Blaster"));
+		Assert.Null(LuaVM.getInstance().getNamespaceObject("Jetpack"));
+		Assert.DoesNotContain("BlasterBolt", ProjectileCreator.getInstance().getProjectileList());
 		foreach (var s in sent)
 		{
 			PhotonView view = s.serverData ? ServerData.getInstance().photonView : PhotonView.Find(s.view);
