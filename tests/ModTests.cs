@@ -39,6 +39,7 @@ public class ModTests : GameTest, IDisposable
 		mod("Weapons", "Blaster", @"-- " + a_comment + @"
 Blaster.WeaponName = 'Blaster'
 Blaster.WeaponType = 'Projectile'
+Blaster.PrefabName = 'BlasterModel'
 Blaster.Projectile = 'BlasterBolt'
 Blaster.InitialVelocity = 40
 Blaster.MaxAmmo = 8
@@ -77,6 +78,7 @@ Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jet
 	public void modWeaponAndUtilityAreInTheLoadoutAndTheWeaponFires()
 	{
 		blasterAndJetpack();
+		EngineHost.registerPrefab(LoadedWeapon.PREFAB_PATH + "BlasterModel", () => new GameObject("BlasterModel"));
 		run("scene " + DeathmatchLevel.NAME, "wait 401");
 		Assert.Contains("Text \"Jetpack\"", screen());
 		Assert.Equal(Color.red, ((LoadedWeapon)LuaVM.getInstance().getNamespaceObject("Blaster")).UiPicture.GetPixel(0, 0));
@@ -86,6 +88,7 @@ Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jet
 		Assert.Equal("Jetpack", player.Utility.getLuaFileName());
 		Weapon blaster = player.m_weaponSystem.getLeft();
 		Assert.Equal("Blaster", blaster.getLuaFileName());
+		Assert.NotNull(blaster.transform.Find("BlasterModel(Clone)")); // the model the script names
 		run("mouse 900 300", "hold Mouse0", "wait 5");
 		Assert.Equal(7, blaster.CurrentAmmo);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<Projectile>(), p => p.getLuaFileName() == "BlasterBolt");

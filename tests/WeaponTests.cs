@@ -103,6 +103,17 @@ public class WeaponTests : GameTest
 		Assert.True(m_target.getCurrentHealth() <= health - 40, "mine");
 	}
 
+	[Fact]
+	public void aSoundTheMasterPlaysOnAPlayerPlaysOnTheClientAndIsRemovedAfterwards()
+	{
+		spawn("ChainGun", "", "");
+		// what a client receives when the master plays a weapon's sound on a player with network sync
+		PhotonNetwork.hostRpcFrom(PhotonNetwork.masterClient, m_local.m_weaponSystem.getLeft().photonView, "playSoundWithParentId", "ChainGunShot", m_target.photonView.viewID);
+		Assert.True(m_target.transform.Find("ChainGunShot") != null);
+		run("wait 2");
+		Assert.True(m_target.transform.Find("ChainGunShot") == null);
+	}
+
 	static Projectile[] mines()
 	{
 		return UnityEngine.Object.FindObjectsOfType<Projectile>().Where(p => p.name == "Mine").ToArray();
