@@ -113,6 +113,33 @@ Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jet
 		Assert.Contains("Text \"Jetpack\"", s);
 	}
 
+	[Fact]
+	public void aJoinedPlayersUtilityKeyReachesTheActivationOnTheHost()
+	{
+		// a mod utility whose activation runs only on the host, activated by the local fire-down
+		string lua = @"
+Beacon.UtilityName = 'Beacon'
+Beacon.MaxAmmo = 1
+Beacon:bindConstructor(function(utility)
+    local self = { this = utility }
+    utility.ActivationEnabled = true
+    function self.OnLocalFireDown(source, target) utility:activateIfAble(source, target) end
+    function self.OnActivate(source, target) end
+    return self
+end)";
+		mod("Utilities", "Beacon", lua);
+		PhotonPlayer master = join();
+		// the host hands the mod over, creates the utility and equips the joined player with it
+		PhotonNetwork.hostRpcFrom(master, ServerData.getInstance().photonView, "addUtility", "Beacon", lua, "Beacon");
+		PhotonView utility = PhotonNetwork.hostInstantiateFor(master, "Prefabs/Utilities/UtilityPrefab", Vector3.zero, Quaternion.identity, null).GetComponent<PhotonView>();
+		PhotonNetwork.hostRpcFrom(master, utility, "setLuaFileName", "Beacon");
+		PhotonNetwork.hostRpcFrom(master, Main.getInstance().getLocalPlayer().photonView, "setUtility", utility.viewID);
+		List<string> sent = new List<string>();
+		PhotonNetwork.hostRpcTo = (to, view, method, args) => { if (view == utility && to == master) sent.Add(method); };
+		run("press Mouse2", "wait 2");
+		Assert.Equal(new[] { "activateRPC" }, sent);
+	}
+
 	// what the main menu holds once someone is logged in and what its host page does (PageHost.Start, startServer,
 	// OnCreatedRoom): the offered weapons' projectiles, the offered weapons and utilities, a room, the first level
 	static void host()

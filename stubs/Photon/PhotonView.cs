@@ -41,7 +41,11 @@ public class PhotonView : Photon.MonoBehaviour
     {
         if (!PhotonNetwork.canSend()) return;
         if (a_target == PhotonTargets.Others || a_target == PhotonTargets.OthersBuffered) return;
-        if (a_target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
+        if (a_target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient)
+        {
+            if (PhotonNetwork.hostRpcTo != null) PhotonNetwork.hostRpcTo(PhotonNetwork.masterClient, this, a_methodName, a_parameters);
+            return;
+        }
         execute(PhotonNetwork.player, a_methodName, a_parameters);
     }
 
