@@ -126,6 +126,22 @@ public class DeathmatchTests : GameTest
 	}
 
 	[Fact]
+	public void aPlayerWhoLeavesBeforeItsMechArrivesLeavesQuietly()
+	{
+		testMatch(5, "", "", "", "Bob");
+		PhotonPlayer eve = PhotonNetwork.hostAddPlayer("Eve");
+		run("wait 1");
+		string log = logOf(() =>
+		{
+			PhotonNetwork.hostRemovePlayer(eve);
+			run("wait 2");
+		});
+		Assert.Contains("'Eve' disconnected", log);
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal(2, ServerData.getInstance().getPlayerList().Count);
+	}
+
+	[Fact]
 	public void scoreRulesKillSuicideAssistAndTheLimit()
 	{
 		Player local = testMatch(1, "", "", "", "Bob", "Carl");

@@ -220,6 +220,13 @@ public static class PhotonNetwork
         return pp;
     }
 
+    // Another player leaves the local room.
+    public static void hostRemovePlayer(PhotonPlayer a_player)
+    {
+        m_players.Remove(a_player);
+        queue(() => send("OnPhotonPlayerDisconnected", a_player));
+    }
+
     public static GameObject hostInstantiateFor(PhotonPlayer a_owner, string a_prefabName, Vector3 a_position, Quaternion a_rotation, object[] a_data)
     {
         return instantiate(a_owner, a_prefabName, a_position, a_rotation, 0, a_data);
