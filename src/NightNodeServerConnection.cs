@@ -40,18 +40,18 @@ public static class NightNodeServerConnection
         }
         TcpClient tcpClient = m_tcpClient;
         string[] address = Options.MasterServerIp.Split(':');
-        Thread thread = new Thread(() => connectToServer(tcpClient, address[0], address.Length > 1 ? int.Parse(address[1]) : PORT));
+        Thread thread = new Thread(() => connectToServer(tcpClient, address[0], address.Length > 1 ? address[1] : PORT.ToString()));
         thread.IsBackground = true;
         thread.Start();
         // a near server is connected before the menu's first frame; a far or missing one does not hold the menu up
         thread.Join(CONNECT_WAIT_MS);
     }
 
-    private static void connectToServer(TcpClient a_tcpClient, string a_host, int a_port)
+    private static void connectToServer(TcpClient a_tcpClient, string a_host, string a_port)
     {
         try
         {
-            if (!a_tcpClient.ConnectAsync(a_host, a_port).Wait(CONNECT_TIMEOUT_MS))
+            if (!a_tcpClient.ConnectAsync(a_host, int.Parse(a_port)).Wait(CONNECT_TIMEOUT_MS))
             {
                 throw new TimeoutException("no answer");
             }

@@ -8,6 +8,8 @@ public class ServerInstream
     private Thread m_thread;
     private bool m_shouldStop;
     private BinaryReader m_reader;
+    // The char that peekChar() has read ahead (the network stream cannot seek back), or -1; readChar() returns it first.
+    private int m_peekedChar = -1;
 
     private UserInstream m_userInstream;
     private DataInstream m_dataInstream;
@@ -82,7 +84,7 @@ public class ServerInstream
                     break;
             }
 
-            if (m_reader.ReadChar() != '\0')
+            if (readChar() != '\0')
             {
                 Debug.Log("End Character Mismatch!");
             }
@@ -100,6 +102,12 @@ public class ServerInstream
 
     public char readChar()
     {
+        if (m_peekedChar >= 0)
+        {
+            char peeked = (char)m_peekedChar;
+            m_peekedChar = -1;
+            return peeked;
+        }
         return m_reader.ReadChar();
     }
 
@@ -115,7 +123,11 @@ public class ServerInstream
 
     public int peekChar()
     {
-        return m_reader.PeekChar();
+        if (m_peekedChar < 0)
+        {
+            m_peekedChar = m_reader.Read();
+        }
+        return m_peekedChar;
     }
 
     public UserInstream getUserInstream()

@@ -91,9 +91,10 @@ public class UserOutstream
                 m_outStream.endMessage();
             }
             DateTime end = DateTime.UtcNow.AddMilliseconds(ANSWER_TIMEOUT_MS);
-            while (answers.Count == answerCount && DateTime.UtcNow < end)
+            TimeSpan left;
+            while (answers.Count == answerCount && (left = end - DateTime.UtcNow) > TimeSpan.Zero)
             {
-                Monitor.Wait(answers, end - DateTime.UtcNow);
+                Monitor.Wait(answers, left);
             }
         }
     }

@@ -158,7 +158,7 @@ public class UtilityCreator {
         Utility script= utilityObj.GetComponent<Utility>();
         if (script == null) {
             Debug.LogError("UtilityPrefab contained no Utility script");
-            PhotonNetwork.Destroy(script.photonView);
+            PhotonNetwork.Destroy(utilityObj);
             return null;
         }
         

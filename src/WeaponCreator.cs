@@ -89,7 +89,7 @@ public class WeaponCreator
     /// <returns></returns>
     public String getRandomWeaponName()
     {
-        return m_weapons == null || m_weapons.Count == 0 ? null : m_weapons[UnityEngine.Random.Range(1, m_weapons.Count - 1)];
+        return m_weapons == null || m_weapons.Count == 0 ? null : m_weapons[UnityEngine.Random.Range(0, m_weapons.Count)];
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ public class WeaponCreator
     /// </summary>
     public Weapon getRandomWeapon()
     {
-        return m_weapons == null || m_weapons.Count == 0 ? null : this.getWeapon(UnityEngine.Random.Range(1, m_weapons.Count - 1));
+        return m_weapons == null || m_weapons.Count == 0 ? null : this.getWeapon(UnityEngine.Random.Range(0, m_weapons.Count));
     }
 
     /// <summary>
@@ -199,6 +199,11 @@ public class WeaponCreator
             catch (ArgumentException ae)
             {
                 Debug.Log(ae.Message);
+                continue;
+            }
+            catch (FileNotFoundException fnfe)
+            {
+                Debug.Log(fnfe.Message);
                 continue;
             }
                 

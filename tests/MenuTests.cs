@@ -43,10 +43,10 @@ static class AccountServerProcess
 
 public class MenuTests : GameTest
 {
-	// the main menu, connected to the account server
-	static void menu()
+	// the main menu, connected to the account server (or to the one at a_address)
+	static void menu(string a_address = null)
 	{
-		Options.parseMasterServerIp(AccountServerProcess.address);
+		Options.parseMasterServerIp(a_address ?? AccountServerProcess.address);
 		// a connection or an attempt that another test made would keep this one from starting
 		NightNodeServerConnection.disconnect();
 		NightNodeServerConnection.cancelConnect();
@@ -206,6 +206,54 @@ public class MenuTests : GameTest
 			Assert.Contains("Label \"" + r.message + "\"", screen());
 			run("scene 1", "wait 2");
 		}
+	}
+
+	[Fact]
+	public void aPacketOfAnUnknownTypeIsSkipped()
+	{
+		// a server that answers the login with a packet of a type that the game does not know, then with the answer
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		TcpClient client = null;
+		new Thread(() =>
+		{
+			client = listener.AcceptTcpClient();
+			BinaryReader request = new BinaryReader(client.GetStream());
+			request.ReadInt32(); // User
+			request.ReadInt32(); // LoginRequest
+			request.ReadString();
+			request.ReadString();
+			request.ReadChar();
+			BinaryWriter answer = new BinaryWriter(client.GetStream());
+			answer.Write(3);
+			answer.Write("news");
+			answer.Write('\0');
+			answer.Write((int)ServerPacketTypes.User);
+			answer.Write((int)UserPackets.LoginResponse);
+			answer.Write(false);
+			answer.Write("Unknown user name!");
+			answer.Write(0);
+			answer.Write('\0');
+		}) { IsBackground = true }.Start();
+		try
+		{
+			menu("127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+			logIn("nobody", "x");
+			Assert.Contains("Label \"Unknown user name!\"", screen());
+		}
+		finally
+		{
+			client?.Close();
+			listener.Stop();
+		}
+	}
+
+	[Fact]
+	public void aServerAddressWithoutAPortNumberIsNotReached()
+	{
+		string output = runProgram("MasterServerIp = 127.0.0.1:abc\n", "wait 1", "press Space", "wait 3", "screen", "quit");
+		Assert.Contains("Could not connect to the account server 127.0.0.1", output);
+		Assert.Contains("Box \"Play without Steam\"", output);
 	}
 
 	[Fact]

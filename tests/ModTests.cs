@@ -140,6 +140,27 @@ end)";
 		Assert.Equal(new[] { "activateRPC" }, sent);
 	}
 
+	[Fact]
+	public void aMissingBuiltInWeaponIsLeftOutAndTheOthersLoad()
+	{
+		// the game's resources, in the working directory, without the Shredder's script
+		DirectoryInfo root = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!Directory.Exists(Path.Combine(root.FullName, "Resources")))
+			root = root.Parent;
+		string resources = Path.Combine(root.FullName, "Resources");
+		foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine("Resources", Path.GetRelativePath(resources, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			if (!copy.Contains(Path.Combine("Weapons", "Shredder")))
+				File.Copy(file, copy);
+		}
+		run("scene " + DeathmatchLevel.NAME, "wait 401");
+		string s = screen();
+		Assert.Contains("Text \"Pulse Rifle\"", s);
+		Assert.DoesNotContain("Shredder", s);
+	}
+
 	// what the main menu holds once someone is logged in and what its host page does (PageHost.Start, startServer,
 	// OnCreatedRoom): the offered weapons' projectiles, the offered weapons and utilities, a room, the first level
 	static void host()

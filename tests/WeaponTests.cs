@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -51,6 +52,20 @@ public class WeaponTests : GameTest
 		Assert.True(m_target.getIsDead());
 		Assert.Equal(0, m_target.getCurrentHealth());
 		Assert.Equal(1, ((Deathmatch)Main.getInstance().getCurrentGameMode()).getLocalPlayerScore());
+	}
+
+	[Fact]
+	public void randomPicksReachTheFirstAndTheLastWeapon()
+	{
+		run("scene " + DeathmatchLevel.NAME, "wait 1");
+		WeaponCreator creator = WeaponCreator.getInstance();
+		List<string> weapons = creator.getWeaponList();
+		List<string> names = Enumerable.Range(0, 100).Select(i => creator.getRandomWeaponName()).ToList();
+		List<string> picked = Enumerable.Range(0, 100).Select(i => creator.getRandomWeapon().getLuaFileName()).ToList();
+		Assert.Contains(weapons.First(), names);
+		Assert.Contains(weapons.Last(), names);
+		Assert.Contains(weapons.First(), picked);
+		Assert.Contains(weapons.Last(), picked);
 	}
 
 	[Fact]
