@@ -203,7 +203,7 @@ public abstract class AbstractPlanet : Photon.MonoBehaviour {
 					// == change position = //
 
 					// update the players position
-					collidingPlayer.transform.position = collisionGlobalPosition + (globalPosition-collisionGlobalPosition) * collidingPlayer.m_standingRadius;
+					collidingPlayer.transform.position = collisionGlobalPosition + (globalPosition-collisionGlobalPosition).normalized * collidingPlayer.m_standingRadius;
 				}
 			}
 		}

@@ -25,6 +25,12 @@ public class GravityBody : Photon.MonoBehaviour {
             return;
         }
 
+        if (currentCollisions != null)
+        {
+            // a collider that is destroyed or deactivated while touching this body sends no exit
+            currentCollisions.RemoveWhere(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
+        }
+
         if (currentCollisions == null || currentCollisions.Count == 0)
         {
             if (rigidbody == null)

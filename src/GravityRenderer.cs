@@ -9,6 +9,11 @@ public class GravityRenderer : MonoBehaviour
     public const float maxForceX = 1;
     public const float maxForceY = 1;
 
+    /// <summary>
+    /// The texture made last, destroyed when the next one replaces it.
+    /// </summary>
+    private Texture2D tex;
+
     public void Update()
     {
         if (renderer == null || renderer.sharedMaterial == null || resolution.x <= 0|| resolution.y <= 0)
@@ -23,7 +28,11 @@ public class GravityRenderer : MonoBehaviour
             colors[i] = this.getColorAt(i);
         }
 
-        Texture2D tex = new Texture2D((int)resolution.x, (int)resolution.y);
+        if (tex != null)
+        {
+            DestroyImmediate(tex);
+        }
+        tex = new Texture2D((int)resolution.x, (int)resolution.y);
         tex.SetPixels(colors);
         tex.Apply();
 

@@ -67,6 +67,10 @@ public class LinearShapedGravity : LinearGravityPoint, MeshImport
     {
         if (edges != null)
         {
+            if (magnitudes == null)
+            {
+                calculateMagnitudes();
+            }
             Gizmos.matrix = transform.localToWorldMatrix;
 
             Vector3 position = transform.InverseTransformPoint( gb.transform.position );
@@ -227,7 +231,7 @@ public class LinearShapedGravity : LinearGravityPoint, MeshImport
                 {
                     vertexes = new Vector2[value];
                 } else {
-                    if (vertexes.Length > value)
+                    if (vertexes.Length > value && edges != null)
                     {
                         this.removeEdgesWithVertexWithinRange(value, vertexes.Length, true);
                     }
@@ -239,7 +243,7 @@ public class LinearShapedGravity : LinearGravityPoint, MeshImport
 
     public int EdgeCount
     {
-        get { return (magnitudes == null ? 0 : magnitudes.Length); }
+        get { return (edges == null ? 0 : edges.Length / 2); }
         set {
             if (edges == null)
             {
@@ -267,6 +271,10 @@ public class LinearShapedGravity : LinearGravityPoint, MeshImport
         vertexes[index] = vertex;
         if (edges != null)
         {
+            if (magnitudes == null)
+            {
+                calculateMagnitudes();
+            }
             for (var i = 0; i < magnitudes.Length; i++)
             {
                 if (edges[i * 2] == index || edges[i * 2 + 1] == index)
@@ -284,8 +292,12 @@ public class LinearShapedGravity : LinearGravityPoint, MeshImport
 
     public void setEdgeIDs(Pair<int, int> ids, int index)
     {
-        if (isWithinRange(index, 0, magnitudes.Length - 1))
+        if (isWithinRange(index, 0, EdgeCount - 1))
         {
+            if (magnitudes == null)
+            {
+                calculateMagnitudes();
+            }
             edges[index * 2] = ids.first;
             edges[index * 2 + 1] = ids.second;
             magnitudes[index] = Vector2.Distance(vertexes[ids.first], vertexes[ids.second]);
@@ -402,6 +414,10 @@ public class LinearShapedGravity : LinearGravityPoint, MeshImport
 
     private void removeEdgesWithVertexWithinRange(int lowerID, int higherID, bool resize)
     {
+        if (magnitudes == null)
+        {
+            calculateMagnitudes();
+        }
         int sortID = 0;
         for (var i = 0; i<magnitudes.Length; i++)
         {

@@ -239,8 +239,8 @@ public class ShapedPlanet : AbstractPlanet, MeshImport {
 				} else {
 					int oldLength = vertexPoints.Length;
 					Array.Resize(ref vertexPoints, value);
-					if(oldLength < value) {
-						calculatePoints(oldLength);
+					if(oldLength != value) {
+						calculatePoints(Mathf.Max(0, Mathf.Min(oldLength, value) - 1));
 					}
 				}
 			}
@@ -380,7 +380,7 @@ public class ShapedPlanet : AbstractPlanet, MeshImport {
 			).getMin<Vector2, float>(
 				(x) => Vector2.SqrMagnitude(position - x), out distance
 			);
-		distance = distance * distance;
+		distance = Mathf.Sqrt(distance);
 		return vec;
 	}
 	
@@ -434,7 +434,7 @@ public class ShapedPlanet : AbstractPlanet, MeshImport {
 		
 		vertexPositions = positions;
 		Func<Vector2, float> getAtan = (x) => Mathf.Atan2(x.y - origoPosition.y, x.x - origoPosition.x);
-		Array.Sort(vertexPositions, (x, y) => (int)Mathf.Sign(getAtan(x) - getAtan(y)));
+		Array.Sort(vertexPositions, (x, y) => getAtan(x).CompareTo(getAtan(y)));
 		
 		if(vertexPoints == null || vertexPoints.Length != vertexPositions.Length) {
 			vertexPoints = new float[vertexPositions.Length];

@@ -96,6 +96,26 @@ public class MovementTests : GameTest
 		Assert.True(at(player).x < start.x - 1);
 	}
 
+	[Fact]
+	public void aCrateThatHeldThePlayerUpAfterAJumpLetsItFallWhenDestroyed()
+	{
+		Player player = spawn(DeathmatchLevel.NAME);
+		// a crate just above the head: the jump ends against it, and while touching it the player feels no gravity
+		GameObject crate = new GameObject("Crate");
+		crate.transform.position = at(player).normalized * (10 + STANDING + 1.5f);
+		crate.AddComponent<BoxCollider>();
+		run("hold Space", "wait 30", "release Space", "wait 30");
+		Assert.Null(player.CurrentPlanet);
+		// its body (radius 0.5) rests against the crate's underside
+		run("wait 20");
+		Assert.Equal(10 + STANDING + 0.5f, at(player).magnitude, 3);
+
+		UnityEngine.Object.Destroy(crate);
+		run("wait 60");
+		Assert.NotNull(player.CurrentPlanet);
+		Assert.Equal(10 + STANDING, at(player).magnitude, 3);
+	}
+
 	// jumps from standing, holds the jump key for a_frames, returns how high it rose; checks that it lands on the planet
 	static float jumpHeight(Player a_player, int a_frames)
 	{

@@ -167,14 +167,17 @@ namespace UnityEngine
             {
                 if (now.ContainsKey(old.Key)) continue;
                 Collider a = old.Key.Item1, b = old.Key.Item2;
-                bool aLive = a != null && a.gameObject.activeInHierarchy, bLive = b != null && b.gameObject.activeInHierarchy;
                 if (old.Value)
                 {
                     if (a.valid && b.valid) { messages.Add((a, "OnTriggerExit", b)); messages.Add((b, "OnTriggerExit", a)); }
                     continue;
                 }
-                if (aLive) messages.Add((a, "OnCollisionExit", collision(a, b, Vector3.zero, Vector3.zero, false)));
-                if (bLive) messages.Add((b, "OnCollisionExit", collision(b, a, Vector3.zero, Vector3.zero, false)));
+                // as for triggers, a collider destroyed, deactivated or disabled while touching sends no exit (as in Unity)
+                if (a.valid && b.valid)
+                {
+                    messages.Add((a, "OnCollisionExit", collision(a, b, Vector3.zero, Vector3.zero, false)));
+                    messages.Add((b, "OnCollisionExit", collision(b, a, Vector3.zero, Vector3.zero, false)));
+                }
             }
             s_contacts = now;
             foreach ((Collider c, string name, object arg) in messages)
