@@ -94,7 +94,7 @@ public class CameraHandler : MonoBehaviour
 	{
 		// Check if proper index passed in
 		
-		if (a_cameraIndex < 0 || a_cameraIndex > m_cameraDict.Count - 1)
+		if (!m_cameraDict.ContainsKey(a_cameraIndex))
 		{
 			return;
 		}

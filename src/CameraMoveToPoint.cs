@@ -28,6 +28,8 @@ public class CameraMoveToPoint : MonoBehaviour {
 		moveScript.goalPosition = endPos;
 		moveScript.duration = time;
 		moveScript.interpolation = interpol;
+		moveScript.startPosition = camObj.transform.position;
+		moveScript.startTime = Time.time;
         if (moveScript.prevScript != null || (moveScript.prevScript = camObj.GetComponent<PlayerCamera>()) != null)
         {
             moveScript.prevScript.enabled = false;

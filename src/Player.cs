@@ -245,7 +245,7 @@ public class Player : DamageableEntity
         {
             long steamID = (int)photonView.instantiationData[1];
             steamID = steamID << 32;
-            steamID = steamID | (int)photonView.instantiationData[0];
+            steamID = steamID | (uint)(int)photonView.instantiationData[0];
             photonView.owner.SteamId = (ulong)steamID;
         }
     }
@@ -365,7 +365,7 @@ public class Player : DamageableEntity
             }
         }
 
-        if (CurrentPlanet == null)
+        if (CurrentPlanet == null || planetViewID == 0)
         {
             Vector2 position = transform.position;
             a_stream.Serialize(ref position);
@@ -751,7 +751,7 @@ public class Player : DamageableEntity
             if (Vector2.Dot(normal, a_velocity) > m_planetKnockbackGrip)
             {
                 setCurrentPlanetToNull();
-                rigidbody.AddForce(a_velocity);
+                rigidbody.velocity = new Vector3(a_velocity.x, a_velocity.y, rigidbody.velocity.z);
             }
             else
             {
@@ -1437,11 +1437,13 @@ public class Player : DamageableEntity
         }
 
         //Add new child
-        m_graphicalChild = (GameObject)Instantiate(Resources.Load("Prefabs/" + a_prefabName));
+        Object mech = Resources.Load("Prefabs/" + a_prefabName);
+        m_graphicalChild = mech == null ? null : (GameObject)Instantiate(mech);
         if (m_graphicalChild == null)
         {
             Debug.LogError("Failed to load mech " + a_prefabName + " for player " + name, this);
-            m_graphicalChild = (GameObject)Instantiate(Resources.Load("Prefabs/Mech_01"));
+            mech = Resources.Load("Prefabs/Mech_01");
+            m_graphicalChild = mech == null ? null : (GameObject)Instantiate(mech);
             if (m_graphicalChild == null)
             {
                 Debug.LogError("Also failed to load default mech. " + name + " will be invisible");

@@ -13,7 +13,7 @@ public class PlayerCamera : GameCamera
 	void Update ()
 	{
 		Main main = Main.getInstance ();
-		if (main == null || (playerToFollow == null && (playerToFollow = main.getLocalPlayer ()) != null))
+		if (main == null || (playerToFollow == null && (playerToFollow = main.getLocalPlayer ()) == null))
 			return;
 		Transform transformToUse;
 		if (playerToFollow.m_graphicalChild == null) {

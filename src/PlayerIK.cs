@@ -22,8 +22,8 @@ public class PlayerIK : MonoBehaviour {
 	private float lowerLeftTime; // the time to lower left arm
 	[HideInInspector]
 	private float lowerRightTime; // the time to lower right arm
-	public bool LeftArmUp { // is the left arm down
-		get { return lowerLeftTime <= Time.time; }
+	public bool LeftArmUp { // is the left arm up
+		get { return lowerLeftTime > Time.time; }
 		set {
 			if (value) {
 				lowerLeftTime = Time.time + lowerDelay;
@@ -34,8 +34,8 @@ public class PlayerIK : MonoBehaviour {
 		}
 	}
 	
-	public bool RightArmUp { // is the right arm down
-		get { return lowerRightTime <= Time.time; }
+	public bool RightArmUp { // is the right arm up
+		get { return lowerRightTime > Time.time; }
 		set {
 			if (value) {
 				lowerRightTime = Time.time + lowerDelay;

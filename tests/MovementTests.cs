@@ -152,6 +152,18 @@ public class MovementTests : GameTest
 	}
 
 	[Fact]
+	public void aVelocitySetAwayFromThePlanetThrowsTheStandingPlayerOffAtThatSpeed()
+	{
+		Player player = spawn(DeathmatchLevel.NAME);
+		Vector2 up = at(player).normalized;
+		player.set2dVelocity(up * 20);
+		Assert.Null(player.CurrentPlanet);
+		Assert.Equal(20, Vector2.Dot(player.getVelocity(), up), 3);
+		run("wait 10");
+		Assert.True(at(player).magnitude > 10 + STANDING + 2);
+	}
+
+	[Fact]
 	public void outsideTheCircleBoundsTheMasterDrainsHealthUntilThePlayerDies()
 	{
 		Player player = spawn(DeathmatchLevel.NAME);

@@ -57,6 +57,26 @@ public class SteamTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void aHostedMatchCarriesTheHostsSteamIdAndShowsAnUnknownMechAsTheDefaultOne()
+	{
+		// a Steam user whose id has the top bit of its lower half set, hosting from the main menu
+		Environment.SetEnvironmentVariable("STEAM_USER", "Eve");
+		run("scene 1", "wait 2");
+		InGameMenuTests.click("Deathmatch");
+		InGameMenuTests.click(DeathmatchLevel.NAME);
+		InGameMenuTests.click("Start Server");
+		run("wait 30", "player Bob", "wait 2");
+		Assert.Equal(SteamUser.GetSteamID().m_SteamID, Main.getInstance().getLocalPlayer().photonView.owner.SteamId);
+
+		// Bob's client names a mech that is not among the resources
+		Player bob = ServerData.getInstance().getPlayer("Bob");
+		PhotonNetwork.hostRpcFrom(bob.photonView.owner, bob.photonView, "setGraphicalChild", "mech_02");
+		run("wait 1");
+		Assert.True(bob.m_graphicalChild != null);
+		Assert.Equal("Mech_01(Clone)", bob.m_graphicalChild.name);
+	}
+
+	[Fact]
 	public void anotherPlayersAwardsGoToThatPlayersClient()
 	{
 		List<(PhotonPlayer to, string method)> sent = new List<(PhotonPlayer, string)>();
