@@ -113,6 +113,12 @@ public class Building : DamageableEntity
 		}
 		else if (m_curHealth > 0 && prevHealth == 0)
 		{
+			// Show all children again
+			foreach (Transform t in transform)
+			{
+				t.gameObject.SetActive(true);
+			}
+
 			// Show self
 			gameObject.SetActive(true);
 

@@ -27,15 +27,15 @@ public class DamageableEntitySounds : MonoBehaviour
 			{
 				clip = getRandomAudioClip(m_lowHealth);
 			}
-			else if(inRange(healthPercent, .26f, .5f))
+			else if(inRange(healthPercent, .25f, .5f))
 			{
 				clip = getRandomAudioClip(m_medLowHealth);
 			}
-			else if(inRange(healthPercent, .51f, .75f))
+			else if(inRange(healthPercent, .5f, .75f))
 			{
 				clip = getRandomAudioClip(m_medHighHealth);
 			}
-			else if(inRange(healthPercent, .76f, 1))
+			else if(inRange(healthPercent, .75f, 1))
 			{
 				clip = getRandomAudioClip(m_highHealth);
 			}

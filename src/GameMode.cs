@@ -83,9 +83,11 @@ public abstract class GameMode : Photon.MonoBehaviour {
     }
 
     public virtual void OnDestroy() {
-        foreach (Player p in m_serverData.getPlayerList()) {
-            p.m_weaponSystem.unequipAllWeapons(false);
-            p.unequipUtilityLocally();
+        if (m_serverData != null) {
+            foreach (Player p in m_serverData.getPlayerList()) {
+                p.m_weaponSystem.unequipAllWeapons(false);
+                p.unequipUtilityLocally();
+            }
         }
 
         if (m_addedDeathListener) {
@@ -185,13 +187,15 @@ public abstract class GameMode : Photon.MonoBehaviour {
 
     public virtual void onInGameMenuOpened() {
         Gui3d.Disabled = true;
-        m_localPlayer.enableInput(false);
+        if (m_localPlayer != null)
+            m_localPlayer.enableInput(false);
         m_loadoutScreen.setShouldShow(false);
     }
 
     public virtual void onInGameMenuClosed() {
         Gui3d.Disabled = false;
-        m_localPlayer.enableInput(true);
+        if (m_localPlayer != null)
+            m_localPlayer.enableInput(true);
     }
 
     /*******************************/

@@ -121,7 +121,7 @@ public class HitScanWeapon : Weapon
 	{
 		if(PhotonNetwork.isMasterClient)
 		{
-			int[] photonIds = new int[ProjectilesPerShot];
+			int[] photonIds = new int[String.IsNullOrEmpty(Projectile) ? 0 : ProjectilesPerShot];
 			
 			for(int i = 0; i < photonIds.Length; i++){
 				photonIds[i] = PhotonNetwork.AllocateViewID();

@@ -12,6 +12,7 @@ public class LineProjectile : Projectile {
 	protected Ray m_firedRay;
 	protected RaycastHit[] m_raycastHits;
 	protected float m_lineWidth = 1f;
+	protected float m_lineLength;
 
 
 	public override void Awake() {
@@ -69,7 +70,7 @@ public class LineProjectile : Projectile {
 
 
 	public RaycastHit[] castRayBetween(Ray a_ray, Vector3 a_source, Vector3 a_target) {
-		RaycastHit[] hits = Physics.RaycastAll(a_ray, (getTarget() - m_startPoint).magnitude);
+		RaycastHit[] hits = Physics.RaycastAll(a_ray, (a_target - a_source).magnitude);
 		Array.Sort(hits, compareRayCastHitsByDistance);
 		return hits;
 	}
@@ -192,8 +193,8 @@ public class LineProjectile : Projectile {
 			Debug.LogError("LineProjectile.createCollider(), has no m_lineRW");
 		}
 		else {
-			collider.center = (m_lineRW.GetPosition(1) + m_lineRW.GetPosition(0))/2;
-			collider.size = new Vector3(m_lineWidth, m_lineRW.GetStartWidth(), 0);
+			collider.center = transform.InverseTransformPoint((m_lineRW.GetPosition(1) + m_lineRW.GetPosition(0))/2);
+			collider.size = new Vector3(m_lineLength, m_lineRW.GetStartWidth(), 0);
 		}
 		collider.isTrigger = true;
 	}
@@ -207,7 +208,7 @@ public class LineProjectile : Projectile {
 		Vector2 endPoint = getTarget();
 		float t1 = Mathf.Pow(m_startPoint.x - endPoint.x, 2);
 		float t2 = Mathf.Pow(m_startPoint.y - endPoint.y, 2);
-		m_lineWidth = Mathf.Sqrt(t1 + t2);
+		m_lineLength = Mathf.Sqrt(t1 + t2);
 		transform.position = (m_startPoint + endPoint)/2;
 		transform.eulerAngles = new Vector3(0, 0, 
 			Mathf.Rad2Deg * GameMathHelper.getInstance().getDirectionBetween(m_startPoint, endPoint));

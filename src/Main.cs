@@ -415,7 +415,10 @@ public class Main : Photon.MonoBehaviour
 			GameObject.Destroy(proj.gameObject);
 		}
 
-		GameObject.Destroy(m_localPlayer.gameObject);
+		if (m_localPlayer != null)
+		{
+			GameObject.Destroy(m_localPlayer.gameObject);
+		}
 		Application.LoadLevel(1);
 	}
 

@@ -176,7 +176,7 @@ public class MainBase : Photon.MonoBehaviour {
 		}
 
 		if (mode != null && mode.CurrentGameStatus == GameStatus.Started) {
-			m_currentCharge += chargeSpeed * Time.deltaTime;
+			setCharge(m_currentCharge + chargeSpeed * Time.deltaTime);
 			setParam(CHARGE_PARAM, getRelativeCharge());
 		}
 	}

@@ -50,7 +50,7 @@ public class MainBaseObjectEnabler : MonoBehaviour {
 	/// Update this instance.
 	/// </summary>
 	private void Update() {
-		if(m_chargePercentages != null && m_objectsToEnable != null && m_nextLevel <= m_objectsToEnable.Length) {
+		if(m_chargePercentages != null && m_objectsToEnable != null && m_nextLevel < m_objectsToEnable.Length) {
 			checkIfShouldEnable();
 		}
 	}
@@ -79,7 +79,7 @@ public class MainBaseObjectEnabler : MonoBehaviour {
 	private void checkIfShouldEnable() {
 		if(m_nextLevel < m_chargePercentages.Length && MainBase.getChargeAsPercentage() > m_chargePercentages[m_nextLevel]) {
 			m_objectsToEnable[m_nextLevel].SetActive(true);
-			if((++m_nextLevel) <= m_objectsToEnable.Length)
+			if((++m_nextLevel) < m_objectsToEnable.Length)
 				checkIfShouldEnable();
 		}
 	}

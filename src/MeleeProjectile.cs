@@ -9,7 +9,7 @@ public class MeleeProjectile : Projectile {
 
 
 	[RPC] public override void create(float a_creationTime) {
-		transform.position = getRotationAndPosition();
+		transform.localPosition = getRotationAndPosition();
 		base.create(a_creationTime);
 		rigidbody.isKinematic = true;
 	}
@@ -158,7 +158,7 @@ public class MeleeProjectile : Projectile {
 			if(damageableHit != null) {
 				if(damageableHit.getIsDeadOrInactive())
 					return;
-				if(shouldHitEntity(damageableHit)) {
+				if(PhotonNetwork.isMasterClient && shouldHitEntity(damageableHit)) {
 					if(!m_onlyDealDamageOnce || amountOfDamageDealtTo(damageableHit) < m_damage)
 						dealDefaultDamage(damageableHit);
 				}
@@ -224,6 +224,6 @@ public class MeleeProjectile : Projectile {
 	}
 	
 	private void setLocalPosition(Vector3 a_position) {
-		transform.position = a_position;
+		transform.localPosition = a_position;
 	}
 }

@@ -73,7 +73,7 @@ public abstract class Projectile : LuaComponent {
 		}
 
 		this.rigidbody.useGravity = false;
-		this.rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePosition;
+		this.rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
 	}
 
 	[RPC]
@@ -221,7 +221,7 @@ public abstract class Projectile : LuaComponent {
 				return;
 			}
 
-			if (this.shouldHitEntity(deObject)) {
+			if (PhotonNetwork.isMasterClient && this.shouldHitEntity(deObject)) {
 				damage = this.dealDefaultDamage(deObject);
 			}
 		}

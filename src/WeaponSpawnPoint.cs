@@ -22,7 +22,7 @@ public class WeaponSpawnPoint : MonoBehaviour {
 			}
 			if(value == null)
 			{
-				setSpawnTimer();
+				nextSpawnTime = Time.time + Random.Range(spawnTimeMinimum, spawnTimeMaximum);
 			}else{
 				holdWeaponPrefab = ((GameObject)Instantiate(Resources.Load("Prefabs/Weapons/" + value))).transform;
 				holdWeaponPrefab.transform.parent = transform;
