@@ -94,6 +94,86 @@ Jetpack:bindConstructor(function(utility) return { this = utility } end)", ("Jet
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<Projectile>(), p => p.getLuaFileName() == "BlasterBolt");
 	}
 
+	// a mod weapon of that type firing its own projectile, whose script is given
+	static void weaponWithProjectile(string a_weapon, string a_type, string a_projectile, string a_lua)
+	{
+		mod("Weapons", a_weapon, a_weapon + ".WeaponType = '" + a_type + "'\n" + a_weapon + ".Projectile = '" + a_projectile + @"'
+" + a_weapon + @".InitialVelocity = 30
+" + a_weapon + @".HitScanLength = 10
+" + a_weapon + ":includeProjectile('" + a_projectile + "')\n" + a_weapon + ":bindConstructor(function(weapon) return { this = weapon } end)");
+		mod("Projectiles", a_projectile, a_lua, (a_projectile + ".png", Color.white));
+	}
+
+	[Fact]
+	public void modProjectilesFlyBurnAlongTheirLineAndStrikeBesideTheirOwner()
+	{
+		// a dart that says nothing of its rigidbody, a beam whose collider burns along the line, a punch not at the mouse,
+		// a hitscan weapon whose script does all (no projectile) with a hundred shots at once
+		weaponWithProjectile("DartGun", "Projectile", "Dart", @"
+Dart.ProjectileType = 'Bullet'
+Dart.Damage = 20
+Dart.Lifetime = 1
+Dart:addCollideWith('Player')
+Dart:bindConstructor(function(dart) dart:createSphereCollider(0.2) return { this = dart } end)");
+		weaponWithProjectile("Beamer", "HitScan", "Beam", @"
+Beam.ProjectileType = 'Line'
+Beam.Dps = 40
+Beam.Lifetime = 0.5
+Beam.HasCollider = true
+Beam.RayWidth = 0.3
+Beam.Texture = 'Beam.png'
+Beam:addCollideWith('Player')
+Beam:bindConstructor(function(beam)
+    local self = { this = beam }
+    function self.OnRaycastHit(startPoint, hitPoint, collider) return true end
+    return self
+end)");
+		weaponWithProjectile("Fist", "Melee", "Punch", @"
+Punch.ProjectileType = 'Melee'
+Punch.Damage = 15
+Punch.Lifetime = 0.2
+Punch.FollowSource = false
+Punch:addCollideWith('Player')
+Punch:bindConstructor(function(punch) punch:createSphereCollider(1) return { this = punch } end)");
+		mod("Weapons", "Zapper", @"
+Zapper.WeaponType = 'HitScan'
+Zapper.ProjectilesPerShot = 100
+Zapper.Automatic = true
+Zapper:bindConstructor(function(weapon) return { this = weapon } end)");
+		run("scene " + DeathmatchLevel.NAME, "wait 1", "player target", "wait 1");
+		Player local = Main.getInstance().getLocalPlayer();
+		Player target = ServerData.getInstance().getPlayerList().First(p => p != local);
+		local.spawnCall("DartGun", "Beamer", "");
+		local.setIsDead(false, false);
+		run("wait 260");
+		target.transform.position = local.transform.position + local.transform.rotation * new Vector3(4, 0.4f, 0);
+
+		fire("Mouse0", target, 1);
+		run("wait 20");
+		Assert.Equal(80, target.getCurrentHealth());
+		fire("Mouse1", target, 1);
+		run("wait 30");
+		Assert.InRange(target.getCurrentHealth(), 55, 65); // 40 a second for the half second the beam lasts
+
+		// a hitscan weapon without projectile fires its ten shots; the dart still gets its view id
+		local.m_weaponSystem.equipWeapon(WeaponCreator.getInstance().getWeapon("Zapper"), true);
+		run("wait 30"); // a new weapon's first cooldown
+		fire("Mouse1", target, 12);
+		Assert.Equal(0, local.m_weaponSystem.getRight().CurrentAmmo);
+		float health = target.getCurrentHealth();
+		fire("Mouse0", target, 1);
+		run("wait 20");
+		Assert.Equal(health - 20, target.getCurrentHealth());
+
+		local.m_weaponSystem.equipWeapon(WeaponCreator.getInstance().getWeapon("Fist"), false);
+		run("wait 30");
+		health = target.getCurrentHealth();
+		target.transform.position = local.transform.position + local.transform.rotation * new Vector3(1.2f, 0.4f, 0);
+		fire("Mouse0", target, 1);
+		run("wait 5");
+		Assert.Equal(health - 15, target.getCurrentHealth());
+	}
+
 	[Fact]
 	public void brokenModsAreReportedByNameAndTheOthersStillLoad()
 	{
