@@ -118,8 +118,9 @@ public static class MenuScene
 		T grid = Prefabs.child(a_parent, a_name, a_position).AddComponent<T>();
 		Scenes.set(grid, "buttonPrefab", Prefabs.asset(a_prefab).GetComponent<SelectionButton>());
 		Scenes.set(grid, "buttonSeparation", 2.8f);
-		Scenes.set(grid, "rowSeparation", a_prefab == ROW ? 0.6f : 0.7f);
-		Scenes.set(grid, "buttonArea", new Rect(0, -0.7f * (a_rows - 1), 2.8f * (a_columns - 1) + 0.01f, 0.7f * (a_rows - 1)));
+		float rowSeparation = a_prefab == ROW ? 0.6f : 0.7f;
+		Scenes.set(grid, "rowSeparation", rowSeparation);
+		Scenes.set(grid, "buttonArea", new Rect(0, -rowSeparation * (a_rows - 1), 2.8f * (a_columns - 1) + 0.01f, rowSeparation * (a_rows - 1)));
 		Scenes.set(grid, "m_buttons", new SelectionButton[a_columns * a_rows]);
 		Scenes.set(grid, "buttonProps", new List<ButtonProp>());
 		// as Unity deserializes the inspector's default button: empty arrays, not null

@@ -204,6 +204,8 @@ public class LoadoutScreen : MonoBehaviour {
         }
         else {
             UtilityCreator creator = UtilityCreator.getInstance();
+            m_loadedUtilities.Clear();
+            m_debugDictionaryForUtilities.Clear();
             foreach(string s in creator.getUtilityList()) {
                 m_loadedUtilities.Add((LoadedUtility)LuaVM.getInstance().getNamespaceObject(s));
                 m_debugDictionaryForUtilities[m_debugDictionaryForUtilities.Count] = s;

@@ -290,7 +290,7 @@ public class LoginForm : MenuForm
             return;
         }
 
-        Regex emailRegex = new Regex(@"^[_a-z0-9-]+(\.[_a-z0-9-]+)*@[a-z0-9-]+(\.[a-z0-9-]+)*(\.[a-z]{2,4})$");
+        Regex emailRegex = new Regex(@"^[_a-z0-9+-]+(\.[_a-z0-9+-]+)*@[a-z0-9-]+(\.[a-z0-9-]+)*(\.[a-z]{2,})$", RegexOptions.IgnoreCase);
         if (string.IsNullOrEmpty(m_resetEmail))
             m_passResetError = "No E-Mail specified";
         else if (!emailRegex.IsMatch(m_resetEmail))

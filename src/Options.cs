@@ -30,10 +30,15 @@ public static class Options {
 				
 				// see if there exists a method to parse this option
 				System.Reflection.MethodInfo method = typeof(Options).GetMethod("parse" + parts[0]);
-				if (method != null) {
+				if (method != null && parts.Length > 1) {
 					object[] parameters = {parts[1]};
-					if (!string.IsNullOrEmpty((string)parameters[0]))
-						method.Invoke(null, parameters);
+					if (!string.IsNullOrEmpty((string)parameters[0])) {
+						try {
+							method.Invoke(null, parameters);
+						} catch (System.Reflection.TargetInvocationException) {
+							// a value that does not parse leaves the option at its default
+						}
+					}
 				}
 			}
 		}
@@ -376,6 +381,9 @@ public static class Options {
 		
 		// framerate display
 		ShowFps = false;
+
+		// pixel lights
+		PixelLightCount = 1;
 
 		// window mode
 		WindowMode = 0;

@@ -9,6 +9,7 @@ public class PageHost : MonoBehaviour {
 	public const string SELECT_A_MAP_TEXT = "Please select at least one map";
     public const string CHANGING_MASTER_SERVER = "Changing Master Server";
     public const string CREATING_ROOM_TEXT = "Creating room";
+    public const string ENTER_A_NUMBER_TEXT = "Max players and score limit must be whole numbers";
     public const string DEFAULT_GAME_NAME_EXPRESSION = "default_game_name";
 
 	public MultiSelectionGrid mapSelections;
@@ -192,7 +193,17 @@ public class PageHost : MonoBehaviour {
         }
 
         ServerData.getInstance().setLevelQueue(levelQueue);
-        ServerData.ScoreLimit = int.Parse(scoreLimit.storedString);
+        int limit;
+        if (!int.TryParse(scoreLimit.storedString, out limit))
+        {
+            if (hostErrorPopup != null)
+            {
+                hostErrorPopup.setTextAndShow(ENTER_A_NUMBER_TEXT);
+            }
+
+            return;
+        }
+        ServerData.ScoreLimit = limit;
         ServerData.ServerName = serverName.storedString;
         ServerData.AllowTeamChangeIntro = true;
         ServerData.AllowTeamChangeMatch = true;
@@ -208,7 +219,15 @@ public class PageHost : MonoBehaviour {
         roomOptions.customRoomPropertiesForLobby = new string[2] { "gameMode", "ping" };
 
         roomOptions.isVisible = serverAccessSelection.SelectedID == 0;
-        roomOptions.maxPlayers = int.Parse(maxPlayers.storedString);
+        if (!int.TryParse(maxPlayers.storedString, out roomOptions.maxPlayers))
+        {
+            if (hostErrorPopup != null)
+            {
+                hostErrorPopup.setTextAndShow(ENTER_A_NUMBER_TEXT);
+            }
+
+            return;
+        }
 
         if (Options.Region != PhotonNetwork.PhotonServerSettings.Region)
         {

@@ -189,7 +189,7 @@ public class RegisterForm : MenuForm
         }
 
         //Make the part before the @ lower case.
-        string[] emailParts = m_email.Split('@');
+        string[] emailParts = m_email.Split(new char[] {'@'}, 2);
 
         try
         {
@@ -201,7 +201,7 @@ public class RegisterForm : MenuForm
             m_mainMenu.setUserResponse(new UserResponse(false, "Invalid email!", 0, UserPackets.RegisterRequest));
         }
 
-        Regex r = new Regex(@"^[_a-zA-Z0-9-]+(\.[_a-zA-Z0-9-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*(\.[a-z]{2,4})$");
+        Regex r = new Regex(@"^[_a-zA-Z0-9+-]+(\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*(\.[a-zA-Z]{2,})$");
 
         if (!r.IsMatch(m_email))
         {

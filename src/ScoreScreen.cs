@@ -70,6 +70,9 @@ public class ScoreScreen : Gui3d, IEnumerable, IEnumerable<PlayerScore> {
                         table.setRow(i, row);
                     }
                 }
+                else {
+                    table.setRow(i, new string[table.NumberOfColumns]);
+                }
             }
         }
     }
@@ -228,7 +231,7 @@ public class ScoreScreen : Gui3d, IEnumerable, IEnumerable<PlayerScore> {
     /// <param name="value">New value</param>
     [RPC]
     public void setIntStat(int a_viewId, int stat, int value) {
-        PlayerScore target = m_playerScores.Find(x => x.getPlayer().photonView.viewID == a_viewId);
+        PlayerScore target = m_playerScores.Find(x => x.getPlayer() != null && x.getPlayer().photonView.viewID == a_viewId);
         if(target != null) {
             target.setStat((PlayerScore.Stat)stat, value);
         }
@@ -243,7 +246,7 @@ public class ScoreScreen : Gui3d, IEnumerable, IEnumerable<PlayerScore> {
     /// <param name="value">New value</param>
     [RPC]
     public void setFloatStat(int a_viewId, int stat, float value) {
-        PlayerScore target = m_playerScores.Find(x => x.getPlayer().photonView.viewID == a_viewId);
+        PlayerScore target = m_playerScores.Find(x => x.getPlayer() != null && x.getPlayer().photonView.viewID == a_viewId);
         if(target != null) {
             target.setStat((PlayerScore.Stat)stat, value);
         }

@@ -75,7 +75,9 @@ public class ServerBrowser : MenuForm
         if (GUI.Button(rect, "Search for Games"))
         {
             m_roomList = PhotonNetwork.GetRoomList();
+            m_lookupCooldown = Time.time + m_lookupDelay;
         }
+        GUI.enabled = true;
         rect.y += 50;
 
         rect.width *= 4;

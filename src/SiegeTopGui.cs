@@ -105,7 +105,7 @@ public class SiegeTopGui : Gui3d {
 				followupTime = Time.time + followupDelay;
 			}
 			else if (followupTime <= Time.time) {
-				followupCharge = Mathf.MoveTowards(followupCharge, currentCharge, followupSpeed);
+				followupCharge = Mathf.MoveTowards(followupCharge, currentCharge, followupSpeed * Time.deltaTime);
 				indicator.material.SetFloat(chargeFollowupName, followupCharge);
 				if (followupCharge == currentCharge) {
 					followupTime = float.PositiveInfinity;

@@ -69,6 +69,29 @@ public class HostJoinTests : GameTest
 	}
 
 	[Fact]
+	public void hostPageAsksForWholeNumbers()
+	{
+		menu();
+		click("Host");
+		click("Deathmatch");
+		click("Orbit");
+		// a score limit of "20a", then an empty max players: each is refused with a message, and no room is made
+		click("20");
+		run("type a", "wait 1");
+		click("Host game");
+		Assert.Contains("Text \"Max players and score limit must be whole numbers\"", screen());
+		click("OK");
+		click("20a");
+		run("press Backspace", "wait 1");
+		click("8");
+		run("press Backspace", "wait 1");
+		click("Host game");
+		Assert.Contains("Text \"Max players and score limit must be whole numbers\"", screen());
+		run("wait 10");
+		Assert.False(PhotonNetwork.inRoom);
+	}
+
+	[Fact]
 	public void joinThroughJoinGame()
 	{
 		menu("Alpha 0 2 8", "Bravo 1 1 4");

@@ -186,11 +186,12 @@ public class MenuTests : GameTest
 		Assert.Matches("Button \"Log In\" \\([0-9,]+\\)\n", screen());
 		Assert.DoesNotContain("Logged in as", screen());
 
-		// a reset for an address that no account uses: the server's refusal, then the menu again
+		// a reset for an address that no account uses (capitals, a plus, a long top-level domain): the server's refusal,
+		// then the menu again
 		click("Forgot Password?");
-		fillPopup("nobody@example.com");
+		fillPopup("No.Body+reset@example.museum");
 		ask("Submit");
-		Assert.Contains("Label \"No account uses the E-Mail nobody@example.com!\"", screen());
+		Assert.Contains("Label \"No account uses the E-Mail No.Body+reset@example.museum!\"", screen());
 		click("OK");
 		Assert.Matches("Button \"Log In\" \\([0-9,]+\\)\n", screen());
 		run("scene 1", "wait 2");
@@ -265,6 +266,9 @@ public class MenuTests : GameTest
 		click("OK");
 		Assert.DoesNotContain("created!", screen());
 		Assert.Contains("Box \"Register new profile\"", screen());
+		run("scene 1", "wait 2");
+		register("ace", "Ace+OG@Example.Museum", "pw", "pw");
+		Assert.Contains("Label \"Account ace created! A verification code was mailed to ace+og@Example.Museum.\"", screen());
 	}
 
 	[Fact]

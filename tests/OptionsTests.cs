@@ -58,6 +58,21 @@ public class OptionsTests : GameTest
 	}
 
 	[Fact]
+	public void badLinesOfTheFileKeepTheirDefaults()
+	{
+		// a fresh install has no file: the defaults, one pixel light step
+		Assert.Equal(1, fresh(freshOptions(), "PixelLightCount"));
+
+		File.WriteAllText("options.ini", "JumpKey = Spcae\nRegion = Mars\nChatFontColor = GG8000\nSfxMuted\nSfxVolume = 0.25\n");
+		Type options = freshOptions();
+		Assert.Equal(KeyCode.Space, fresh(options, "JumpKey"));
+		Assert.Equal(CloudServerRegion.EU, fresh(options, "Region"));
+		Assert.Equal(Color.white, fresh(options, "ChatFontColor"));
+		Assert.False((bool)fresh(options, "SfxMuted"));
+		Assert.Equal(0.25f, fresh(options, "SfxVolume"));
+	}
+
+	[Fact]
 	public void settingsPageAppliesAndSavesTheChoices()
 	{
 		logIn();
