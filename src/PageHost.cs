@@ -192,9 +192,8 @@ public class PageHost : MonoBehaviour {
             return;
         }
 
-        ServerData.getInstance().setLevelQueue(levelQueue);
-        int limit;
-        if (!int.TryParse(scoreLimit.storedString, out limit))
+        int limit, players;
+        if (!int.TryParse(scoreLimit.storedString, out limit) || !int.TryParse(maxPlayers.storedString, out players))
         {
             if (hostErrorPopup != null)
             {
@@ -203,6 +202,8 @@ public class PageHost : MonoBehaviour {
 
             return;
         }
+
+        ServerData.getInstance().setLevelQueue(levelQueue);
         ServerData.ScoreLimit = limit;
         ServerData.ServerName = serverName.storedString;
         ServerData.AllowTeamChangeIntro = true;
@@ -219,15 +220,7 @@ public class PageHost : MonoBehaviour {
         roomOptions.customRoomPropertiesForLobby = new string[2] { "gameMode", "ping" };
 
         roomOptions.isVisible = serverAccessSelection.SelectedID == 0;
-        if (!int.TryParse(maxPlayers.storedString, out roomOptions.maxPlayers))
-        {
-            if (hostErrorPopup != null)
-            {
-                hostErrorPopup.setTextAndShow(ENTER_A_NUMBER_TEXT);
-            }
-
-            return;
-        }
+        roomOptions.maxPlayers = players;
 
         if (Options.Region != PhotonNetwork.PhotonServerSettings.Region)
         {
