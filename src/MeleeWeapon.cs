@@ -13,7 +13,7 @@ public class MeleeWeapon : Weapon {
 	}
 
 	private void OnPhotonPlayerConnected(PhotonPlayer a_pp) {
-		photonView.RPC("setWeaponScript", a_pp, 2);
+		photonView.RPC("setWeaponScript", a_pp, (int)LoadedWeapon.WeaponTypes.Melee);
 	}
 
 

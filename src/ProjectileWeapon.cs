@@ -26,7 +26,7 @@ public class ProjectileWeapon : Weapon {
 	}
 
 	private void OnPhotonPlayerConnected ( PhotonPlayer a_pp ) {
-		photonView.RPC ( "setWeaponScript", a_pp, 0 );
+		photonView.RPC ( "setWeaponScript", a_pp, (int)LoadedWeapon.WeaponTypes.Projectile );
 	}
 
 	public Vector3 calculateVelocity ( float a_direction ) {
