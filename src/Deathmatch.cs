@@ -90,7 +90,7 @@ public class Deathmatch : GameMode
 
         //set specific values on server
 
-        setScoreLimit((int)ServerData.ScoreLimit);
+        setScoreLimit(ServerData.ScoreLimit);
 
         // initialize killstreak manager
 
