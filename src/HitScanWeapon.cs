@@ -172,9 +172,9 @@ public class HitScanWeapon : Weapon
 		if(PhotonNetwork.isMasterClient)
 			photonView.RPC("instantiateMultipleHitscanProjectiles", PhotonTargets.Others, a_position, a_direction, a_photonIds, a_creationTime);
 		
-		Projectile[] a_instantiatedProjectiles = ProjectileCreator.getInstance().createNewProjectiles(Projectile, a_position, a_photonIds, OwningPlayer);
+		Projectile[] instantiatedProjectiles = ProjectileCreator.getInstance().createNewProjectiles(Projectile, a_position, a_photonIds, OwningPlayer);
 		
-		if(a_instantiatedProjectiles != null)
+		if(instantiatedProjectiles != null)
 		{
 			System.Random rng = new System.Random(a_photonIds[0]);
 			for(int i = 0; i < a_photonIds.Length; i++)
@@ -184,16 +184,16 @@ public class HitScanWeapon : Weapon
 					double r1 = rng.NextDouble() * Math.PI * 2;
 					double r2 = rng.NextDouble() * PositionSpread;
 					
-					a_instantiatedProjectiles[i].setPosition(a_position + new Vector2((float)(Math.Cos(r1) * r2), (float)(Math.Sin(r1) * r2)));
+					instantiatedProjectiles[i].setPosition(a_position + new Vector2((float)(Math.Cos(r1) * r2), (float)(Math.Sin(r1) * r2)));
 				}
 				
-				a_instantiatedProjectiles[i].setVelocity(calculateTargetFromDirection(a_direction), false);
+				instantiatedProjectiles[i].setVelocity(calculateTargetFromDirection(a_direction), false);
 				
 				if(PhotonNetwork.isMasterClient)
-					a_instantiatedProjectiles[i].create(a_creationTime);
+					instantiatedProjectiles[i].create(a_creationTime);
 			}
 
-			return a_instantiatedProjectiles;
+			return instantiatedProjectiles;
 		}
 		Debug.Log("The projectile " + Projectile + " could not be found");
 		return null;
