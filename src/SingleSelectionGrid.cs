@@ -123,13 +123,13 @@ public class SingleSelectionGrid : SelectionButtonGrid
 	/// <returns>True if the button was created, false if it already existed.</returns>
 	protected override bool getOrAddButton(int buttonID, out SelectionButton button)
 	{
-		bool didButtonExist = base.getOrAddButton(buttonID, out button);
+		bool buttonWasCreated = base.getOrAddButton(buttonID, out button);
 
 		if(button != null)
 		{
 			button.IsPressed = buttonID == selectedID;
 			button.canBeToggled = false;
-			if(didButtonExist)
+			if(buttonWasCreated)
 			{
 				button.addListener(this.gameObject);
 				button.clickSound = m_clickSound;
@@ -137,6 +137,6 @@ public class SingleSelectionGrid : SelectionButtonGrid
 			}
 		}
 
-		return didButtonExist;
+		return buttonWasCreated;
 	}
 }
