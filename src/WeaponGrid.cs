@@ -123,17 +123,17 @@ public class WeaponGrid : SelectionButtonGrid
 	/// <returns>True if the button was created, false if it already existed.</returns>
 	protected override bool getOrAddButton(int buttonID, out SelectionButton button)
 	{
-		bool didButtonExist = base.getOrAddButton(buttonID, out button);
+		bool buttonWasCreated = base.getOrAddButton(buttonID, out button);
 
 		if (button != null)
 		{
 			button.IsPressed = selections.Contains(buttonID);
 			button.clickSound = m_clickSound;
 			button.m_hoverSound = m_hoverSound;
-			if (didButtonExist)
+			if (buttonWasCreated)
 				button.addListener(this.gameObject);
 		}
 
-		return didButtonExist;
+		return buttonWasCreated;
 	}
 }
