@@ -103,7 +103,7 @@ public class OptionsScreen : MonoBehaviour
         {
             m_resolutionsComboBox[i] = new GUIContent(m_resolutionList[i].width + "x" + m_resolutionList[i].height);
 
-            if (Screen.width == (int)m_resolutionList[i].width && Screen.height == (int)m_resolutionList[i].height)
+            if (Screen.width == m_resolutionList[i].width && Screen.height == m_resolutionList[i].height)
             {
                 //Set index to the one that is currently being used.
                 m_resolutionsComboBoxControl.setSelectedItemIndex(i);
