@@ -27,7 +27,7 @@ public class OWScoreScreen : ScoreScreen {
     /// </summary>
     protected override string[] scoreToRowOfStrings(PlayerScore score, int rank) {
         string[] result = new string[numberOfColumns];
-        result[0] = score.getPlayer().name;
+        result[(int)TableColumns.Name] = score.getPlayer().name;
 
         result[(int)TableColumns.EnergyCharged] = statToString(PlayerScore.Stat.EnergyCharged, score);
         result[(int)TableColumns.BuildingDamage] = statToString(PlayerScore.Stat.BuildingDamage, score);
