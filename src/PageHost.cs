@@ -214,7 +214,7 @@ public class PageHost : MonoBehaviour {
         var roomOptions = new RoomOptions();
         roomOptions.customRoomProperties = new ExitGames.Client.Photon.Hashtable()
         {
-            {"gameMode", gameModeSelection.SelectedID == 0 ? 1 : 0},
+            {"gameMode", gameModeSelection.SelectedID == 0 ? (int)CreateServer.GameModes.OrbitalSiege : (int)CreateServer.GameModes.Deathmatch},
             {"ping", 0f}
         };
         roomOptions.customRoomPropertiesForLobby = new string[2] { "gameMode", "ping" };
