@@ -128,20 +128,20 @@ public class SiegeTopGui : Gui3d {
 	}
 
 	private void setHeadIndications(IEnumerable<float> healths, List<Renderer> indicators, Vector3 firstPos, Vector3 posDiff, Vector3 localRotation) {
-		int cubeBuildingCount = 0;
+		int buildingIndex = 0;
 		foreach (var health in healths) {
-			while (indicators.Count <= cubeBuildingCount) {
+			while (indicators.Count <= buildingIndex) {
 				indicators.Add(null);
 			}
-			if (indicators[cubeBuildingCount] == null) {
-				indicators[cubeBuildingCount] = (Renderer)GameObject.Instantiate(this.buildingHealthIndicator);
-				Transform transform = indicators[cubeBuildingCount].transform;
+			if (indicators[buildingIndex] == null) {
+				indicators[buildingIndex] = (Renderer)GameObject.Instantiate(this.buildingHealthIndicator);
+				Transform transform = indicators[buildingIndex].transform;
 				transform.parent = this.transform;
-				transform.localPosition = firstPos + (posDiff*cubeBuildingCount);
+				transform.localPosition = firstPos + (posDiff*buildingIndex);
 				transform.localEulerAngles = localRotation;
 			}
-			setShaderFloat(indicators[cubeBuildingCount], this.healthParameterName, health);
-			++cubeBuildingCount;
+			setShaderFloat(indicators[buildingIndex], this.healthParameterName, health);
+			++buildingIndex;
 		}
 	}
 
