@@ -264,7 +264,7 @@ public static class PhotonNetwork
 
     // ---- plumbing ----
 
-    // CORE's frame loop calls this at the start of every frame: runs what was queued before it.
+    // The engine stand-in's frame loop (EngineHost.step) calls this at the start of every frame: runs what was queued before it.
     internal static void serviceFrame()
     {
         var todo = m_queue;
