@@ -16,10 +16,10 @@ public class DirectUserControl : UserControl {
 				movementInput.Normalize();
 			
 			if (m_player.CurrentPlanet != null) {
-				AbstractPlanet currentDirection = m_player.CurrentPlanet;
+				AbstractPlanet currentPlanet = m_player.CurrentPlanet;
 				if (movementInput.sqrMagnitude > 0) {
-					Vector2 direction = currentDirection.transform.TransformDirection(
-						currentDirection.getPlanetNormal(m_player.m_standingPoint)
+					Vector2 direction = currentPlanet.transform.TransformDirection(
+						currentPlanet.getPlanetNormal(m_player.m_standingPoint)
 						);
 					Vector2 normal = new Vector2(-direction.y, direction.x);
 					float normalRel = Vector2.Dot(movementInput, normal);
