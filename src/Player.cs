@@ -1277,10 +1277,10 @@ public class Player : DamageableEntity
 
         if (Options.ShowNameplates)
         {
-            Player isEnabledPlayer;
+            Player localPlayer;
             try
             {
-                isEnabledPlayer = Main.getInstance().getLocalPlayer();
+                localPlayer = Main.getInstance().getLocalPlayer();
             }
             catch (InvalidOperationException)
             {
@@ -1291,7 +1291,7 @@ public class Player : DamageableEntity
             {
                 Nameplate.SetActive(a_value);
             }
-            else if(a_value && (this != isEnabledPlayer || Options.ShowOwnNameplate))
+            else if(a_value && (this != localPlayer || Options.ShowOwnNameplate))
             {
                 Nameplate = (GameObject)Instantiate(Resources.Load("Prefabs/Nameplate"), transform.position, new Quaternion());
                 Nameplate.transform.eulerAngles = new Vector3(0, 180, 0);
