@@ -339,7 +339,7 @@ public class Player : DamageableEntity
                     if (photonView.isMine)
                     {
                         float diff = Vector2.Dot(curVelocity, newPlanet.getGlobalNormal(newPlanet.globalPositionToPoint(transform.position)));
-                        playRandomSound(SoundTypes.Land, Mathf.Min(1, diff / -30.0f));
+                        playRandomSound(SoundTypes.Land, Mathf.Min(1, diff / -AbstractPlanet.LANDING_SOUND_MAXIMUM_FORCE));
                     }
 
                     if (CurrentPlanet == null)
