@@ -148,7 +148,7 @@ public class ShapedPlanet : AbstractPlanet, MeshImport {
 			var otherNormal = new Vector2(tangent.y * Mathf.Sign(pointMovement), tangent.x * -Mathf.Sign(pointMovement));
 			// special case where we're walking ON TOP of a corner; we need to know the direction of the gravity body.
 			// Projecting the gravity force onto the normal is insufficient, as the gravity direction may not be perpendicular the normal
-			bool checkIfOverCorner = Vector2.Dot(normal, gravity) <= -0.2f;
+			bool checkIfOverCorner = Vector2.Dot(normal, gravity) <= -STAND_GRAVITY_LIMIT;
 			if(Vector2.Dot(normal, tangent) < 0) {
 				// intersecting
 				// check if the players position is past both edges. If we're not, we simply set its position to the intersection between these two edges
@@ -203,7 +203,7 @@ public class ShapedPlanet : AbstractPlanet, MeshImport {
 				              transform.TransformDirection(normal) * player.m_standingRadius, Color.cyan);
 				if(pointMovement > 0 ? player.m_standingPoint > intersection : player.m_standingPoint < intersection) {
 					var gravity = (Vector2)transform.InverseTransformDirection(player.GravityBody.getGravityForce2DFromPosition(transform.TransformPoint(point)));
-					if(Vector2.Dot(normal, gravity) > -0.2f) {
+					if(Vector2.Dot(normal, gravity) > -STAND_GRAVITY_LIMIT) {
 						player.m_standingPoint = intersection;
 						player.m_currentRunningSpeed = 0;
 						player.m_inheritedGroundSpeed = 0;
