@@ -321,8 +321,7 @@ public class ShapedPlanet : AbstractPlanet, MeshImport {
 		}
 		// On shaped planets, nagative edge is undefined. Therefore use mod to ensure atPoint >= 0
 		atPoint = GameMathHelper.mod(atPoint, getCircumference());
-		int index = getEdgeIndexFromPoint(atPoint, 0, vertexPoints.Length - 1);
-		return index;
+		return getEdgeIndexFromPoint(atPoint, 0, vertexPoints.Length - 1);
 	}
 	
 	// This function performs a binary search for looking up the edge
