@@ -65,7 +65,7 @@ public class CameraHandler : MonoBehaviour
 		{
 			// Ensure that index is free
 			
-			int index = ((T)c.gameObject.GetComponent<T>()).m_cameraIndex;
+			int index = c.gameObject.GetComponent<T>().m_cameraIndex;
 			
 			while (m_cameraDict.ContainsKey(index))
 			{
