@@ -25,7 +25,7 @@ public class VectorUtils
     public static Vector2 decreaseDimension(Vector3 vector, axis axisToRemove)
     {
         return new Vector2(
-                        ((int)axisToRemove) == ((int)axis.x) ? vector.y : vector.x,
+                        axisToRemove == axis.x ? vector.y : vector.x,
                         (axisToRemove == axis.z) ? vector.y : vector.z
                         );
     }
