@@ -99,11 +99,11 @@ public class SiegeSpectating : Spectating
 
 	}
 
-	private bool shouldAppearInSpecatorList(Player player, Team teamList)
+	private bool shouldAppearInSpecatorList(Player player, Team team)
 	{
 		return player != null
 		    && player != Main.getInstance().getLocalPlayer()
-		    && player.getTeam() == teamList;
+		    && player.getTeam() == team;
 	}
 
 	private string[] playerToStringArr(Player p)
