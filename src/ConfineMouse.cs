@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps the mouse cursor inside the game window while Options.ConfineCursor is set. The window here is the
-/// device stand-in's screen, which the cursor cannot leave, so confining is remembering the setting, re-applied
-/// whenever the game gets the focus back.
+/// Keeps the mouse cursor inside the game window while Options.ConfineCursor is set, re-applied whenever the game
+/// gets the focus back.
 /// </summary>
 public class ConfineMouse : MonoBehaviour
 {
