@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps the mouse cursor inside the game window while Options.ConfineCursor is set, re-applied whenever the game
-/// gets the focus back.
+/// Keeps Options.ConfineCursor, the setting that holds the mouse cursor inside the game window, applied: at start
+/// and again whenever the game gets the focus back.
 /// </summary>
 public class ConfineMouse : MonoBehaviour
 {
