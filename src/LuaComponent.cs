@@ -203,20 +203,20 @@ public abstract class LuaComponent : Photon.MonoBehaviour
         }
 
 
-        Projectile[] a = ProjectileCreator.getInstance().createNewProjectiles(a_projectile, positions, a_photonIds, OwningPlayer);
-        if (a != null)
+        Projectile[] projectiles = ProjectileCreator.getInstance().createNewProjectiles(a_projectile, positions, a_photonIds, OwningPlayer);
+        if (projectiles != null)
         {
             for (int i = 0; i < a_photonIds.Length; i++)
             {
-                a[i].setVelocity(a_velocity, false);
+                projectiles[i].setVelocity(a_velocity, false);
                 if(PhotonNetwork.isMasterClient)
-                    a[i].create(a_creationTime);
+                    projectiles[i].create(a_creationTime);
             }
         }
         else
             Debug.Log("The projectile " + a_projectile + " could not be found");
 
-        return a;
+        return projectiles;
     }
 
     [RPC]
@@ -236,8 +236,8 @@ public abstract class LuaComponent : Photon.MonoBehaviour
                 photonView.RPC("instantiateMultipleProjectiles", PhotonTargets.Others, a_projectile, a_position, a_theta, a_spread, a_spreadAccuracy, a_velocity, a_velocitySpread, a_photonIds, a_creationTime);
         }
 
-        Projectile[] a = ProjectileCreator.getInstance().createNewProjectiles(a_projectile, a_position, a_photonIds, OwningPlayer);
-        if (a != null)
+        Projectile[] projectiles = ProjectileCreator.getInstance().createNewProjectiles(a_projectile, a_position, a_photonIds, OwningPlayer);
+        if (projectiles != null)
         {
             float theta = 0;
             System.Random rand = new System.Random(a_photonIds[0]);
@@ -251,15 +251,15 @@ public abstract class LuaComponent : Photon.MonoBehaviour
                     GameMathHelper.getInstance().distortDirectionWithSeed(ref theta, a_spreadAccuracy, rand);
                 }
                 if(a_velocitySpread == 0)
-                    a[i].setVelocity(GameMathHelper.getInstance().polarToCartesian(theta, a_velocity), false);
+                    projectiles[i].setVelocity(GameMathHelper.getInstance().polarToCartesian(theta, a_velocity), false);
                 else{
                     float actualVel = a_velocity - a_velocitySpread + (float) rand.NextDouble() * (a_velocity + a_velocitySpread - (a_velocity - a_velocitySpread));
-                    a[i].setVelocity(GameMathHelper.getInstance().polarToCartesian(theta, actualVel), false);
+                    projectiles[i].setVelocity(GameMathHelper.getInstance().polarToCartesian(theta, actualVel), false);
                 }
                 if(PhotonNetwork.isMasterClient)
-                    a[i].create(a_creationTime);
+                    projectiles[i].create(a_creationTime);
             }
-            return a;
+            return projectiles;
         }
         else
             Debug.Log("The projectile " + a_projectile + " could not be found");
@@ -273,16 +273,16 @@ public abstract class LuaComponent : Photon.MonoBehaviour
         if (PhotonNetwork.isMasterClient)
             photonView.RPC("instantiateMultipleHitscanProjectiles", PhotonTargets.Others, a_projectile, a_position, a_target, a_photonIds, a_creationTime);
 
-        Projectile[] a = ProjectileCreator.getInstance().createNewProjectiles(a_projectile, a_position, a_photonIds, OwningPlayer);
-        if (a != null)
+        Projectile[] projectiles = ProjectileCreator.getInstance().createNewProjectiles(a_projectile, a_position, a_photonIds, OwningPlayer);
+        if (projectiles != null)
         {
             for (int i = 0; i < a_photonIds.Length; i++)
             {
-                a[i].setVelocity(a_target, false);
+                projectiles[i].setVelocity(a_target, false);
                 if(PhotonNetwork.isMasterClient)
-                    a[i].create(a_creationTime);
+                    projectiles[i].create(a_creationTime);
             }
-            return a;
+            return projectiles;
         }
         else
             Debug.Log("The projectile " + a_projectile + " could not be found");
