@@ -108,11 +108,11 @@ public class WeaponCreator
     /// <returns>the specified weapon or null if not found</returns>
     public Weapon getWeapon(int a_number)
     {
-        string a_name;
-        m_weapons.TryGetValue(a_number, out a_name);
-        if (!string.IsNullOrEmpty(a_name))
+        string weaponName;
+        m_weapons.TryGetValue(a_number, out weaponName);
+        if (!string.IsNullOrEmpty(weaponName))
         {
-            return getWeapon(a_name);
+            return getWeapon(weaponName);
         }
         else
         {
