@@ -301,11 +301,11 @@ public class WeaponCreator
         m_weaponLuas = new Dictionary<string, string>();
     }
 
-    public Weapon setWeaponScript(LoadedWeapon.WeaponTypes a_lw, GameObject a_weaponGameObject) {
+    public Weapon setWeaponScript(LoadedWeapon.WeaponTypes a_weaponType, GameObject a_weaponGameObject) {
         Weapon weapon = a_weaponGameObject.GetComponent<Weapon>();
 
         if (weapon == null) {
-            switch (a_lw) {
+            switch (a_weaponType) {
 
                 case LoadedWeapon.WeaponTypes.HitScan: {
                     weapon = a_weaponGameObject.AddComponent<HitScanWeapon>();
@@ -330,7 +330,7 @@ public class WeaponCreator
             }
 
             if (weapon != null && PhotonNetwork.isMasterClient) {
-                a_weaponGameObject.GetComponent<PhotonView>().RPC("setWeaponScript", PhotonTargets.Others, (int)a_lw);
+                a_weaponGameObject.GetComponent<PhotonView>().RPC("setWeaponScript", PhotonTargets.Others, (int)a_weaponType);
             }
             return weapon;
         }
