@@ -336,7 +336,7 @@ public class LineRendererWrapper {
 		m_lineRenderer.SendMessage (methodName, options);
 	}
 
-	public void SendMessageUpwardsUpwards ( String methodName ) {
+	public void SendMessageUpwards ( String methodName ) {
 		m_lineRenderer.SendMessageUpwards (methodName);
 	}
 
